@@ -1,0 +1,84 @@
+using UnityEngine;
+using System;
+
+namespace PRIDALIN
+{
+    
+    /// <summary>
+    /// Store links for each platform, read from encrypted text resources.
+    /// </summary>
+    public class GameData
+    {
+        public enum PlatformData : int 
+        {
+            NONE,
+            IOS,
+            ANDROID_GOOGLEPLAY,
+            ANDROID_AMAZON,
+            WEBPLAYER,
+        };
+
+        /// <summary>
+        /// Must be set before the first link call; the resource is read only once.
+        /// </summary>
+        public static PlatformData CurrentPlatformData;
+        static bool loaded = false;
+
+        #region "Core Services"
+
+        static string MoreLink, DownloadLink;
+        static string appendFilePath = "PRIDALINData/";
+        private static void LoadIfNotLoaded()
+        {
+            if (!loaded)
+            {
+                // Set before loading, so a failed load is never retried.
+                loaded = true;
+
+                string fileName = string.Empty;
+
+                // NONE and WEBPLAYER choose no file, so the load gets the folder name alone and
+                // the asset comes back null.
+                if (CurrentPlatformData == PlatformData.IOS)
+                {
+                    fileName = appendFilePath + "IOSConstants";
+                }
+                else if (CurrentPlatformData == PlatformData.ANDROID_GOOGLEPLAY)
+                {
+                    fileName = appendFilePath + "PlayConstants";
+                }
+                else if(CurrentPlatformData == PlatformData.ANDROID_AMAZON)
+                {
+                    fileName = appendFilePath + "AmazonConstants";
+                }
+
+
+                string tempFileName = fileName;
+                TextAsset tempStore_URL = Resources.Load(tempFileName) as TextAsset;
+                string TempContent = tempStore_URL.text.ToString();
+
+                Resources.UnloadAsset(tempStore_URL);
+                TempContent = TempContent.Decrypt("ACCESS_KEY_PLACEHOLDER");
+
+                // The file must hold at least two lines: the download link, then the more-games
+                // link.
+                string[] lines = TempContent.Split('\n');
+
+                DownloadLink    = lines[0];
+                MoreLink        = lines[1];
+            }
+        }
+
+        public static void CallMoreLink()
+        {
+            LoadIfNotLoaded();
+            Application.OpenURL(MoreLink);
+        }
+        public static void RedirectToDownloadURL()
+        {
+            LoadIfNotLoaded();
+            Application.OpenURL(DownloadLink);
+        }
+        #endregion
+    }
+}

@@ -151,7 +151,7 @@ public class BGLoader : MonoBehaviour {
 	/// </summary>
 	public IEnumerator RandomMovement(int index)
 	{
-		float Xbound=PRIDALIN.ScreenX.aspectRatio*(ScoreScript.main_ui_cam.orthographicSize);
+		float Xbound=PRIDALIN.UI.aspectRatio*(ScoreScript.main_ui_cam.orthographicSize);
 		float Ybound=(ScoreScript.main_ui_cam.orthographicSize);
 		Vector3 target;
 		target.z=-0.74f;

@@ -165,7 +165,7 @@ public class ButtonX : MonoBehaviour
 		{
 			if (DoScalingAccordingToScreen)
 			{
-				float num = ScreenX.aspectRatio / ScreenX.idealAspectRatio;
+				float num = UI.aspectRatio / UI.idealAspectRatio;
 				// Only shrinks, never enlarges: 0.5625 / 0.75 gives a scale factor of 0.75.
 				if (num < 1f)
 				{
@@ -176,7 +176,7 @@ public class ButtonX : MonoBehaviour
 			{
 				// Example: ideal aspect 0.75, actual 0.5625, anchor Left moves the button 5 *
 				// 0.1875 = 0.9375 units right.
-				base.transform.Translate(Vector3.right * 5f * (int)horizontalAnchor * (ScreenX.idealAspectRatio - ScreenX.aspectRatio));
+				base.transform.Translate(Vector3.right * 5f * (int)horizontalAnchor * (UI.idealAspectRatio - UI.aspectRatio));
 			}
 		}
 		GeneralExtension.CorrectThePRIDALINCurve(FromNormalToClickedAnimation);

@@ -68,7 +68,7 @@ public class LeaderBoard : MonoBehaviour {
 	{
 		if(!FB.IsLoggedIn){
 			PRIDALINMultiplayerSocialManager.Instance.Login(PRIDALINMultiplayerSocialManager.Account.Facebook);
-			PRIDALIN.AISHUD.Instance.ShowProcessingHud ("Processing..".TranslateIfAvailable ());
+			PRIDALIN.PRIDALINHud.Instance.ShowProcessingHud ("Processing..".TranslateIfAvailable ());
 		}
 	}
 	
@@ -224,12 +224,12 @@ public class LeaderBoard : MonoBehaviour {
 	
 	void ShowEndWithSuccess()
 	{
-		PRIDALIN.AISHUD.Instance.HideProcessingWithSuccess("Successfully Logged In".TranslateIfAvailable());
+		PRIDALIN.PRIDALINHud.Instance.HideProcessingWithSuccess("Successfully Logged In".TranslateIfAvailable());
 	}
 	
 	void ShowEndWithSuccessFailed()
 	{
-		PRIDALIN.AISHUD.Instance.HideProcessingWithError("Cancelled".TranslateIfAvailable());
+		PRIDALIN.PRIDALINHud.Instance.HideProcessingWithError("Cancelled".TranslateIfAvailable());
 	}
 	
 	/// <summary>

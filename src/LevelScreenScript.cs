@@ -1,6 +1,5 @@
 using UnityEngine;
 using PRIDALIN;
-using PRIDALIN.Ads;
 
 public class LevelScreenScript : MonoBehaviour
 {
@@ -67,7 +66,7 @@ public class LevelScreenScript : MonoBehaviour
 
         // Drag speed scales with inverse screen height, so one swipe across the screen moves the
         // map a similar distance at any resolution.
-        movespeed = 10 * ScreenX.inverseScreenHeight;
+        movespeed = 10 * UI.inverseScreenHeight;
         
         Invoke("Callthisfunction", 2f);
         Invoke("StarsCalling", 0.3f);
@@ -203,9 +202,9 @@ public class LevelScreenScript : MonoBehaviour
         Animation2D.DoAnimate(UICamera.transform, new Vector3(LeaderBoard.Instance.ProfilePic.transform.position.x, -12, -10), Animation2D.AnimationMode.Position, false, 0, simpleanimcurve, 1f, new Vector3(1f, 1f, 1f));
         // The one-second delay matches the camera pan above, so the interstitial appears once the
         // pan ends.
-        CallBackDelay.Instance.WaitAndCall(1, delegate
+        DoAnimateExtended.Instance.WaitAndCall(1, delegate
         {
-            PRIDALINAdmanager.Instance.ShowInterstitial();
+            PRIDALINAdManager.ShowGoogleLoadGoogleInterstisial();
         });
         
 

@@ -87,8 +87,8 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 
 	public void Init()
 	{
-		float w = PRIDALIN.ScreenX.screenHeight;
-		float h = PRIDALIN.ScreenX.screenWidth;
+		float w = PRIDALIN.UI.screenHeight;
+		float h = PRIDALIN.UI.screenWidth;
 	}
 
 	private void StartCall(){

@@ -236,6 +236,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 							group.GameID = GameID;
 							group.GroupName = GroupName;
 							group.GroupID = GroupID;
+							group.isMainUserAdmin = IsAdmin;
 							
 							group.LoadAllMembers();
 							
@@ -1562,11 +1563,11 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 	{
 		if(!PlayerPrefs.HasKey(LastTokenSentDataKey))
 		{
-			PlayerPrefs.SetString(LastTokenSentDataKey,(Self.UserName + "\n" + "NoDeviceID").EncodeBase64String());
+			PlayerPrefs.SetString(LastTokenSentDataKey,(Self.UserName + "\n" + "NoDeviceID").EncodeTo64());
 			PlayerPrefs.Save();
 		}
 		
-		string[] lastTokenSentData = PlayerPrefs.GetString(LastTokenSentDataKey).DecodeBase64String().Split(new char[]{'\n'});
+		string[] lastTokenSentData = PlayerPrefs.GetString(LastTokenSentDataKey).DecodeFrom64().Split(new char[]{'\n'});
 		
 		if(lastTokenSentData[0] != Self.UserName || lastTokenSentData[1] != DeviceToken)
 		{
@@ -1596,7 +1597,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 						{
 							Self.DeviceToken = DeviceToken;
 							
-							PlayerPrefs.SetString(LastTokenSentDataKey,(Self.UserName + "\n" + DeviceToken).EncodeBase64String());
+							PlayerPrefs.SetString(LastTokenSentDataKey,(Self.UserName + "\n" + DeviceToken).EncodeTo64());
 							PlayerPrefs.Save();
 							
 							isLatestTokenSent = true;

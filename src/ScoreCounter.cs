@@ -1598,7 +1598,7 @@ public class ScoreCounter : MonoBehaviour
         }
         else
         {
-            PRIDALIN.AISHUD.Instance.HideProcessingWithError(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Failed"));
+            PRIDALIN.PRIDALINHud.Instance.HideProcessingWithError(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Failed"));
         }
     }
     string link_share()
@@ -1624,15 +1624,15 @@ public class ScoreCounter : MonoBehaviour
             Debug.Log("----------" + result.Text.ToString());
             if (result.Text.Contains("id"))
             {
-                PRIDALIN.AISHUD.Instance.HideProcessingWithSuccess(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Done"));
+                PRIDALIN.PRIDALINHud.Instance.HideProcessingWithSuccess(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Done"));
             }
             else if (result.Text.ToLower().Contains(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("cancelled")))
             {
-                PRIDALIN.AISHUD.Instance.HideProcessingWithError(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Cancelled"));
+                PRIDALIN.PRIDALINHud.Instance.HideProcessingWithError(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Cancelled"));
             }
             else
             {
-                PRIDALIN.AISHUD.Instance.HideProcessingWithError(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Failed"));
+                PRIDALIN.PRIDALINHud.Instance.HideProcessingWithError(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Failed"));
             }
         }
     }

@@ -132,7 +132,7 @@ public class ScrollView : MonoBehaviour {
 	}
 	void findRect()
 	{
-		touchRect = PRIDALIN.ScreenX.FindRectFromQuad(forground,camera);
+		touchRect = PRIDALIN.UI.FindRectFromQuad(forground,camera);
 	}
 	
 	// Update is called once per frame

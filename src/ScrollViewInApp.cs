@@ -113,7 +113,7 @@ public class ScrollViewInApp : MonoBehaviour {
 	{
 		Input.multiTouchEnabled = false;
 		// Measures the touch area once at start; later camera or quad changes do not update it.
-		touchRect = PRIDALIN.ScreenX.FindRectFromQuad(rectTrans, camera);
+		touchRect = PRIDALIN.UI.FindRectFromQuad(rectTrans, camera);
 	}
 	
 	// Update is called once per frame

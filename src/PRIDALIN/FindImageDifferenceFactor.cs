@@ -134,7 +134,7 @@ namespace PRIDALIN{
 				
 				Rect drawTextureRect = new Rect(0,0,0,0);
 				
-				rect				= ScreenX.FindRectFromQuad(tracer.transform, AssignedCamera);
+				rect				= UI.FindRectFromQuad(tracer.transform, AssignedCamera);
 				// With textureSize 200 and a factor of 0.6 the brush is 36 pixels tall; its width
 				// is scaled by the height-to-width ratio of the texture.
 				float brushSize		= 15 * textureSize/50f *drawBrushFactor;

@@ -93,7 +93,7 @@ namespace PRIDALIN
 			PRIDALINAndroidNativeBridge.Instance.LoadInterstitial ();
 		}
 
-		private static void ShowGoogleLoadGoogleInterstisial()
+		public static void ShowGoogleLoadGoogleInterstisial()
 		{
 			if (isAdRemoved)
 				return;

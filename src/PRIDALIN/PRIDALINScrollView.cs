@@ -171,8 +171,8 @@ namespace PRIDALIN
             // Multiplying by screenHeight and then dividing by screenWidth cancels the width. This
             // leaves scale.x / (2 * orthoSize) * screenHeight, which is correct for an
             // orthographic camera, where world units map to screen height.
-            ScrollRect.width = scale.x / (2 * camOrthoSize) * ScreenX.screenWidth * ScreenX.screenHeight / ScreenX.screenWidth;
-            ScrollRect.height = scale.y / (2 * camOrthoSize) * ScreenX.screenHeight;
+            ScrollRect.width = scale.x / (2 * camOrthoSize) * UI.screenWidth * UI.screenHeight / UI.screenWidth;
+            ScrollRect.height = scale.y / (2 * camOrthoSize) * UI.screenHeight;
             ScrollRect.x = position.x - (ScrollRect.width * 0.5f);
             ScrollRect.y = position.y - (ScrollRect.height * 0.5f);
 
@@ -417,7 +417,7 @@ namespace PRIDALIN
                     }
                 }
 
-                differenceOfPosition *= ScreenX.inverseScreenWidth; //divide by screen width
+                differenceOfPosition *= UI.inverseScreenWidth; //divide by screen width
                 float currentRealSinceStartup = Time.realtimeSinceStartup;
                 float timePassed = currentRealSinceStartup - timeWhenTouchStarted;
                 // The timestamp is reset on every move, so the speed is measured over the last

@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 
 namespace PRIDALIN
 {
@@ -57,7 +56,7 @@ namespace PRIDALIN
 
             }
 
-            encrypted = PlayerPrefsX.EncodeTo64(encrypted);
+            encrypted = StringExtended.EncodeTo64(encrypted);
             return encrypted;
 
         }
@@ -74,7 +73,7 @@ namespace PRIDALIN
             // When Base64 decoding fails, the raw text is XORed instead and no error is raised.
             try
             {
-                decoded = PlayerPrefsX.DecodeFrom64(decoded);
+                decoded = StringExtended.DecodeFrom64(decoded);
             }
             catch
             {

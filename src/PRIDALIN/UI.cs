@@ -88,7 +88,7 @@ namespace PRIDALIN
                     Resources.UnloadAsset(asyncLoaded_GameOrientation);
                     // A value of 0 means portrait, 3:4 (0.75); any other value means landscape,
                     // 4:3.
-                    _idealAspectRatio = (int.Parse(PlayerPrefsX.DecodeFrom64(tempText)) == 0 ? 0.75f : 1.3333333f);
+                    _idealAspectRatio = (int.Parse(StringExtended.DecodeFrom64(tempText)) == 0 ? 0.75f : 1.3333333f);
                 }
                 return _idealAspectRatio;
             }

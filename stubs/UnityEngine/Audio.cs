@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine (UnityEngine): AudioSource and ParticleSystem keep play state only (no sound, no particles), not the real engine.
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public bool mute { get; set; }
+		public bool loop { get; set; }
+		public float volume { get; set; } = 1f;
+		bool playing;
+
+		// Clips carry no length here, so a started clip plays until stopped.
+		public bool isPlaying { get { return playing && clip != null; } }
+
+		public void Play() { playing = clip != null; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
+		public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
+		// one-shot sounds leave no state behind: there is no sound output here
+		public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+	}
+
+	public class ParticleSystem : Component
+	{
+		bool playing;
+		public bool isPlaying { get { return playing; } }
+		public bool loop { get; set; } = true;
+		public void Play() { playing = true; }
+		public void Stop() { playing = false; }
+		// no particles exist here, so there are none to clear
+		public void Clear() { }
+	}
+}

@@ -1,0 +1,221 @@
+// Stand-in for the Unity engine (UnityEngine): colliders, raycasts with layer masks, trigger enter/exit and the physics step, not the real engine.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point { get; internal set; }
+		public Vector3 normal { get; internal set; }
+		public float distance { get; internal set; }
+		public Collider collider { get; internal set; }
+		public Transform transform { get { return collider?.transform; } }
+		public Rigidbody rigidbody { get { return collider?.attachedRigidbody; } }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parentInternal)
+				{
+					Rigidbody rb = t.gameObject.GetComponent<Rigidbody>();
+					if (rb != null) return rb;
+				}
+				return null;
+			}
+		}
+
+		// live: enabled and on an active object
+		internal bool Live { get { return !destroyed && enabled && owner != null && owner.activeInHierarchy; } }
+
+		// The shape as a box in the object's space (center, size); the world bounds hold its eight corners.
+		internal virtual void LocalBox(out Vector3 center, out Vector3 size) { center = Vector3.zero; size = Vector3.zero; }
+
+		public Bounds bounds
+		{
+			get
+			{
+				LocalBox(out Vector3 c, out Vector3 s);
+				return Shapes.WorldBounds(transform, c, s);
+			}
+		}
+
+		// Ray against the box in the object's own space (rotation and scale included).
+		internal virtual bool Raycast(Ray ray, float maxDistance, out RaycastHit hit)
+		{
+			LocalBox(out Vector3 c, out Vector3 s);
+			return Shapes.RayBox(this, ray, maxDistance, c, s, out hit);
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; } = Vector3.zero;
+		public Vector3 size { get; set; } = Vector3.one;
+		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; } = Vector3.zero;
+		public float radius { get; set; } = 0.5f;
+
+		float WorldRadius { get { Vector3 l = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(l.x), Mathf.Max(Mathf.Abs(l.y), Mathf.Abs(l.z))); } }
+		internal override void LocalBox(out Vector3 c, out Vector3 s)
+		{
+			Vector3 l = transform.lossyScale;
+			float r = WorldRadius * 2f;
+			c = center;
+			s = new Vector3(l.x == 0f ? 0f : r / Mathf.Abs(l.x), l.y == 0f ? 0f : r / Mathf.Abs(l.y), l.z == 0f ? 0f : r / Mathf.Abs(l.z));
+		}
+
+		internal override bool Raycast(Ray ray, float maxDistance, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3 c = transform.TransformPoint(center);
+			float r = WorldRadius;
+			Vector3 oc = ray.origin - c;
+			float b = Vector3.Dot(oc, ray.direction);
+			float q = Vector3.Dot(oc, oc) - r * r;
+			float disc = b * b - q;
+			if (disc < 0f) return false;
+			float t = -b - Mathf.Sqrt(disc);
+			if (t < 0f) { if (q <= 0f) return false; t = 0f; }
+			if (t > maxDistance) return false;
+			Vector3 p = ray.GetPoint(t);
+			hit = new RaycastHit { point = p, normal = (p - c).normalized, distance = t, collider = this };
+			return true;
+		}
+	}
+
+	public static class Physics
+	{
+		const int DefaultRaycastLayers = ~(1 << 2);
+		internal static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
+
+		// The nearest hit among live colliders whose layer is in the mask.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			bool any = false;
+			foreach (Object o in Runtime.FindActive(typeof(Collider)))
+			{
+				Collider c = (Collider)o;
+				if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (c.Raycast(ray, maxDistance, out RaycastHit h) && (!any || h.distance < hitInfo.distance)) { hitInfo = h; any = true; }
+			}
+			return any;
+		}
+
+		static readonly HashSet<long> touching = new HashSet<long>();
+		static readonly Dictionary<long, KeyValuePair<Collider, Collider>> pairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
+
+		// One fixed step: move the bodies, push them out of solid colliders, then trigger enter/exit.
+		internal static void Step(float dt)
+		{
+			List<Collider> live = new List<Collider>();
+			foreach (Object o in Runtime.FindActive(typeof(Collider))) if (((Collider)o).Live) live.Add((Collider)o);
+			foreach (Object o in Runtime.FindActive(typeof(Rigidbody)))
+			{
+				Rigidbody rb = (Rigidbody)o;
+				rb.Integrate(dt);
+				if (!rb.isKinematic) PushOut(rb, live);
+			}
+			Triggers(live);
+		}
+
+		static void PushOut(Rigidbody rb, List<Collider> live)
+		{
+			foreach (Collider mine in live)
+			{
+				if (mine.isTrigger || mine.attachedRigidbody != rb) continue;
+				foreach (Collider other in live)
+				{
+					if (other.isTrigger || other.attachedRigidbody == rb) continue;
+					Bounds a = mine.bounds, b = other.bounds;
+					if (!Shapes.Overlap(a, b)) continue;
+					int axis = -1; float best = float.MaxValue, sign = 0f;
+					for (int i = 0; i < 3; i++)
+					{
+						float up = Shapes.At(b.max, i) - Shapes.At(a.min, i), down = Shapes.At(a.max, i) - Shapes.At(b.min, i);
+						float d = Mathf.Min(up, down);
+						if (d < best) { best = d; axis = i; sign = up < down ? 1f : -1f; }
+					}
+					if (best <= 0f) continue;
+					Vector3 push = Shapes.Axis(axis, best * sign);
+					rb.transform.position += push;
+					Vector3 v = rb.velocity;
+					if (Shapes.At(v, axis) * sign < 0f) rb.velocity = v - Shapes.Axis(axis, Shapes.At(v, axis));
+				}
+			}
+		}
+
+		static void Triggers(List<Collider> live)
+		{
+			HashSet<long> now = new HashSet<long>();
+			for (int i = 0; i < live.Count; i++)
+				for (int j = i + 1; j < live.Count; j++)
+				{
+					Collider a = live[i], b = live[j];
+					if (!a.isTrigger && !b.isTrigger) continue;
+					Rigidbody ra = a.attachedRigidbody, rbb = b.attachedRigidbody;
+					if ((ra == null && rbb == null) || (ra != null && ra == rbb)) continue;
+					if (!Shapes.Overlap(a.bounds, b.bounds)) continue;
+					long key = Key(a, b);
+					now.Add(key);
+					if (touching.Add(key))
+					{
+						pairs[key] = new KeyValuePair<Collider, Collider>(a, b);
+						Tell(a, "OnTriggerEnter", b); Tell(b, "OnTriggerEnter", a);
+					}
+				}
+			foreach (long key in new List<long>(touching))
+			{
+				if (now.Contains(key)) continue;
+				touching.Remove(key);
+				KeyValuePair<Collider, Collider> p = pairs[key];
+				pairs.Remove(key);
+				// a collider switched off or gone inside the other leaves without an exit, as in the engine
+				if (!p.Key.Live || !p.Value.Live) continue;
+				Tell(p.Key, "OnTriggerExit", p.Value); Tell(p.Value, "OnTriggerExit", p.Key);
+			}
+		}
+
+		static long Key(Collider a, Collider b)
+		{
+			int x = a.GetInstanceID(), y = b.GetInstanceID();
+			return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
+		}
+
+		// The collider's object and, if elsewhere, its rigidbody's object hear of the other collider.
+		static void Tell(Collider self, string message, Collider other)
+		{
+			Deliver(self.gameObject, message, other);
+			Rigidbody rb = self.attachedRigidbody;
+			if (rb != null && rb.gameObject != self.gameObject) Deliver(rb.gameObject, message, other);
+		}
+
+		static void Deliver(GameObject go, string message, Collider other)
+		{
+			foreach (Component c in go.components.ToArray())
+				if (c is MonoBehaviour && !c.destroyed) Messages.Call(c, message, other);
+		}
+
+		internal static void Forget(Component c)
+		{
+			if (!(c is Collider)) return;
+			foreach (KeyValuePair<long, KeyValuePair<Collider, Collider>> p in new List<KeyValuePair<long, KeyValuePair<Collider, Collider>>>(pairs))
+				if (p.Value.Key == (object)c || p.Value.Value == (object)c) { pairs.Remove(p.Key); touching.Remove(p.Key); }
+		}
+
+		internal static void Reset() { touching.Clear(); pairs.Clear(); gravity = new Vector3(0f, -9.81f, 0f); }
+	}
+}

@@ -23,13 +23,8 @@ namespace UnityEngine
 		public Color color = Color.white;
 
 		public Material(Shader shader) { this.shader = shader; }
-		// A copy with the same shader, colour and textures.
-		public Material(Material source)
-		{
-			name = source.name; shader = source.shader; color = source.color;
-			foreach (var kv in source.textures) textures[kv.Key] = kv.Value;
-		}
 
+		// A copy (Instantiate, Renderer.material) gets its own texture table.
 		internal override Object CloneAsset()
 		{
 			var m = (Material)base.CloneAsset();

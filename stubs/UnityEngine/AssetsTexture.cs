@@ -67,7 +67,6 @@ namespace UnityEngine
 
 		// The engine uploads to the graphics card here; this stand-in draws from the same array, so there is nothing to send.
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		// Copies the source rect of the active render texture (pixels, bottom-left origin) to destX, destY of this texture.

@@ -11,11 +11,7 @@ namespace UnityEngine
 	{
 		public float time, value, inTangent, outTangent;
 		// Both tangents are 0, so a curve through such keys eases in and out.
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-		}
+		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
 	}
 
 	[Serializable]
@@ -35,18 +31,6 @@ namespace UnityEngine
 				if (value != null) k.AddRange(value);
 				k.Sort((a, b) => a.time.CompareTo(b.time));
 			}
-		}
-
-		public int length => k.Count;
-
-		// Inserts in time order and returns the index; a key at a time that already has one is refused with -1.
-		public int AddKey(Keyframe key)
-		{
-			int i = 0;
-			while (i < k.Count && k[i].time < key.time) i++;
-			if (i < k.Count && k[i].time == key.time) return -1;
-			k.Insert(i, key);
-			return i;
 		}
 
 		public float Evaluate(float time)

@@ -50,7 +50,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Deg(ax), Deg(ay), Deg(az));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Deg(double rad)
@@ -67,7 +66,7 @@ namespace UnityEngine
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+		static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
 		static Quaternion Normalized(Quaternion q)
 		{
@@ -97,7 +96,7 @@ namespace UnityEngine
 		}
 
 		// The rotation whose forward (z) axis points along forward and whose up axis is as near upwards as it can be.
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
 			Vector3 f = forward.normalized;
 			if (f.sqrMagnitude == 0f) return identity;

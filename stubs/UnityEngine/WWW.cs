@@ -40,8 +40,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				var t = new Texture2D(2, 2);
-				if (!t.LoadImage(data)) t = new Texture2D(8, 8);
+				var t = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+				if (!t.LoadImage(data)) t = new Texture2D(8, 8, TextureFormat.ARGB32, false);
 				return t;
 			}
 		}

@@ -1,0 +1,17 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the engine stand-in afresh in its own data folder.
+public static class Fresh
+{
+	public static string Engine()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N"));
+		EngineDriver.Reset(dir);
+		return dir;
+	}
+}

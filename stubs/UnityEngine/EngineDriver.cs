@@ -30,6 +30,7 @@ namespace UnityEngine
 			Runtime.Clear();
 			Scheduler.Clear();
 			Physics.Reset();
+			GL.Reset();
 			Resources.Reset();
 			Input.Reset();
 			Time.Reset();
@@ -117,5 +118,8 @@ namespace UnityEngine
 		}
 
 		public static void RegisterResource(string path, Object asset) { Resources.registered[path] = asset; }
+
+		// Every live object of the scene, inactive ones too, as the editor's hierarchy lists them.
+		public static GameObject[] Objects { get { return Runtime.objects.ToArray(); } }
 	}
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 
 // The engine's part: builds the scene objects the scripts expect, with their fields wired as the
 // engine would load them from the scene file. Art is blank.
-public partial class Scene
+public partial class Scene : IDisposable
 {
 	public Camera UICamera, PlayCamera, ShopCamera, AdsCamera;
 	public MainScreenScript Main;
@@ -46,6 +46,8 @@ public partial class Scene
 	{
 		Server.Stop();
 	}
+
+	public void Dispose() { Close(); }
 
 	// A fresh start of the program: the game's static state as it is before the scene loads.
 	static void ResetStatics()

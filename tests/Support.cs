@@ -15,3 +15,12 @@ public static class Fresh
 		return dir;
 	}
 }
+
+public static class Game
+{
+	// The scene as the start loads it, in a fresh data folder (or the given one, to start again).
+	public static Scene Start(string dir = null)
+	{
+		return Scene.Load(dir ?? Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N")));
+	}
+}

@@ -119,7 +119,7 @@ namespace GameServer
 				{ "GetAllGroupDetailsByUserName", p => Json(groups.Where(g => g.Members.Contains(p("UserName")))
 					.Select(g => new JObject { ["GroupID"] = g.GroupID, ["GameID"] = g.GameID, ["GroupName"] = g.GroupName,
 						["IsAdmin"] = g.Admin == p("UserName") ? "true" : "false" })) },
-				{ "GetGroupMembersByGroupID", p => {
+				{ "GetAllMembersByGroupID", p => {
 					Group g = FindGroup(p("GroupID"));
 					if (g == null) return "[]";
 					return Json(g.Members.Select(m => new JObject { ["UserName"] = m, ["FullName"] = Find(m) != null ? Find(m).FullName : "",

@@ -1,12 +1,21 @@
-// Stand-in for the Unity engine (UnityEngine): the built-in primitive meshes, given here by the corners of their bounds only, not the real engine.
+// Stand-in for the Unity engine (UnityEngine): the built-in primitive meshes, given here by the corners of their bounds only
+// (the quad by its four corners and their texture coordinates), not the real engine.
 namespace UnityEngine
 {
 	internal static class Primitives
 	{
 		internal static Mesh Get(PrimitiveType type)
 		{
+			if (type == PrimitiveType.Quad)
+			{
+				// Corners from the bottom left, row by row, facing -z; uv (0,0) bottom left to (1,1) top right.
+				Mesh q = new Mesh();
+				q.name = type.ToString();
+				q.vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) };
+				q.uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
+				return q;
+			}
 			Vector3 h = (type == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f)
-				: type == PrimitiveType.Quad ? new Vector3(1f, 1f, 0f)
 				: type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder ? new Vector3(1f, 2f, 1f) : Vector3.one) * 0.5f;
 			Vector3[] corners = new Vector3[8];
 			for (int i = 0; i < 8; i++)

@@ -48,8 +48,25 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		public Mesh sharedMesh { get; set; }
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+		Mesh shared;
+		bool ownCopy;
+
+		public Mesh sharedMesh { get { return shared; } set { shared = value; ownCopy = false; } }
+		// The first read makes this filter its own copy of the shared mesh, as the engine does.
+		public Mesh mesh
+		{
+			get
+			{
+				if (!ownCopy && Object.IsAlive(shared))
+				{
+					shared = Object.Instantiate(shared);
+					shared.name = shared.name.Replace("(Clone)", "(Instance)");
+					ownCopy = true;
+				}
+				return shared;
+			}
+			set { shared = value; ownCopy = true; }
+		}
 	}
 
 	public class TextMesh : Component

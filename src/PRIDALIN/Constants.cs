@@ -9,13 +9,14 @@ namespace PRIDALIN
     {
         private static string PrileTecPCIP = "192.168.10.31";
         /// <summary>
-        /// The server address other classes connect to, such as the reachability check.
+        /// The server address other classes connect to, such as the reachability check. The
+        /// environment variable PRIDALIN_SERVER_IP, when set, replaces the fixed address.
         /// </summary>
         public static string ServerIP
         {
             get
             {
-                return PrileTecPCIP;
+                return System.Environment.GetEnvironmentVariable("PRIDALIN_SERVER_IP") ?? PrileTecPCIP;
             }
         }
 

@@ -9,6 +9,10 @@ namespace PRIDALIN
     public class AudioLoopObject
     {
         AudioSource audioSource;
+        public AudioLoopObject(AudioSource source)
+        {
+            audioSource = source;
+        }
         public void Play(AudioClip clip)
         {
             audioSource.clip = clip;

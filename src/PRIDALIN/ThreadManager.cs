@@ -105,12 +105,12 @@ namespace PRIDALIN
 		
 		private void Update()
 		{
-			// RemoveAt(i) shifts later items down while i still advances, so only every other
-			// queued action runs in one frame; the skipped ones wait for a later Update.
+			// RemoveAt(i--) steps i back as the later items shift down, so every queued action
+			// runs in this frame, in the order it was dispatched.
 			for(int i = 0; i < ListOfDispatchedMethods.Count; i++)
 			{
 				Action action = ListOfDispatchedMethods[i];
-				ListOfDispatchedMethods.RemoveAt(i);
+				ListOfDispatchedMethods.RemoveAt(i--);
 				action();
 			}
 		}

@@ -18,7 +18,18 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
 		// one-shot sounds leave no state behind: there is no sound output here
 		public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+		// As the engine: a "One shot audio" object at the point plays the clip and is destroyed when
+		// it ends; clips carry no length here, so it ends with this frame.
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+		{
+			GameObject go = new GameObject("One shot audio");
+			go.transform.position = position;
+			AudioSource source = go.AddComponent<AudioSource>();
+			source.clip = clip;
+			source.volume = volume;
+			source.Play();
+			Destroy(go);
+		}
 	}
 
 	public class ParticleSystem : Component

@@ -37,9 +37,32 @@ public partial class Scene : IDisposable
 		s.Server = new GameServer.SoapServer();
 		s.Server.Start();
 		PRIDALINMultiplayerSocialManager.WebServiceURL = s.Server.ServiceUrl;
+		s.SignInAccounts();
 		s.Build();
 		EngineDriver.Frame();
 		return s;
+	}
+
+	// The sign-in service's accounts on this device: the player "fb-pat" (who signs in at the login
+	// dialog) and three friends, their photos served by the game server, their scores on it.
+	void SignInAccounts()
+	{
+		string[][] people = { new[] { "fb-pat", "Pat Player", "0,1,0" }, new[] { "fb-ann", "Ann Lee", "1,0,0" },
+			new[] { "fb-bob", "Bob Ray", "0,0,1" }, new[] { "fb-cy", "Cy Fox", "1,1,0" } };
+		int[][] scores = { new[] { 2, 700 }, new[] { 3, 900, 500 }, new[] { 5, 400, 300, 200, 100 }, new[] { 3, 600, 800 } };
+		for (int i = 0; i < people.Length; i++)
+		{
+			float[] c = people[i][2].Split(',').Select(float.Parse).ToArray();
+			Texture2D photo = new Texture2D(8, 8, TextureFormat.ARGB32, false);
+			for (int x = 0; x < 8; x++) for (int y = 0; y < 8; y++) photo.SetPixel(x, y, new Color(c[0], c[1], c[2], 1));
+			int[] s = new int[201];
+			Array.Copy(scores[i], 1, s, 0, scores[i].Length - 1);
+			s[200] = scores[i][0];
+			Server.AddAccount(people[i][0], people[i][1], photo.EncodeToPNG(), LeaderBoard.GameIndexID.ToString(), Newtonsoft.Json.JsonConvert.SerializeObject(new DummyFinalScore { s = s }));
+			FB.Host.AddUser(people[i][0], people[i][1], Server.BaseUrl + "photos/" + people[i][0] + ".png");
+		}
+		FB.Host.SetFriends("fb-pat", "fb-ann", "fb-bob", "fb-cy");
+		if (FB.Host.LoginUser == null) FB.Host.LoginUser = "fb-pat";
 	}
 
 	public void Close()
@@ -59,6 +82,9 @@ public partial class Scene : IDisposable
 		ScoreCounter.RingsInsideNames = string.Empty;
 		MainScreenScript.CoinValueInt = 0;
 		PRIDALINAdManager.isAdCalled = false;
+		// The ad bridge's state of the last run (ads started, its banners) goes with the engine's objects.
+		foreach (string f in new[] { "adsInitDone", "adBannerPlgnin", "adRectPlgnin", "IsInterstisialsAdReady" })
+			typeof(PRIDALINAndroidNativeBridge).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		InputX.enabled = true;
 	}
 
@@ -447,6 +473,7 @@ public partial class Scene : IDisposable
 		Strip.isHorizontal = true;
 		Strip.screenWidth = Strip.screenHeight = 1;
 		Strip.distBetweenScreen = 1.1f;
+		Strip.leftTerminationPointDuringSwipe = Strip.rightTerminationPointDuringSwipe = Strip.transform.localPosition;
 		Strip.forground = Quad("StripForeground", p, new Vector3(0, -4.5f, -0.5f), 1).transform;
 		Strip.forground.localScale = new Vector3(9, 1, 1);
 		Strip.scrollScreen = Many(10, i => Obj("Friend" + i, top.transform, Vector3.zero));
@@ -520,7 +547,7 @@ public partial class Scene : IDisposable
 		ExitDialog = Script<PRIDALINAdsScreen>(dialog);
 		AdsCamera = MakeCamera("__PRIDALIN_AdScreenCamera", dialog.transform, new Vector3(300, 0, -10));
 		AdsCamera.tag = "Untagged";
-		Quad("1_TitleQuad", dialog.transform, new Vector3(0, 2, 1.282602f));
+		Text("TitleMessage", Quad("1_TitleQuad", dialog.transform, new Vector3(0, 2, 1.282602f)).transform, new Vector3(0, 0, -0.1f), "Quit the game?");
 		Quad("2_AdsQuad", dialog.transform, new Vector3(0, 0, 1.282602f));
 		Transform okCancel = Obj("3_OkCancelQuad", dialog.transform, new Vector3(0, -2, 1.282602f)).transform;
 		GameObject ok = Quad("Ok", okCancel, new Vector3(-1, 0, -0.1f)).gameObject;

@@ -42,6 +42,7 @@ public class LevelScreenScript : MonoBehaviour
     {
         if (!PRIDALINInAppManager.Instance.IsBought(PRIDALINInAppConstants.ads))
         {
+            load_ad();
         }
         // Deferred through Invoke rather than called directly, so the camera pans to the profile
         // picture's position after other components have run.

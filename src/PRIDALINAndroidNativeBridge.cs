@@ -165,17 +165,29 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 
 	public void ShowRectAds()
 	{
+		if (AdMobInitError())
+			return;
+		if (adRectPlgnin == null)
+			adRectPlgnin = AndroidAdMobController.instance.CreateAdBanner(TextAnchor.MiddleCenter,GADBannerSize.MEDIUM_RECTANGLE);
+		adRectPlgnin.Show();
+		adBannerPlgnin.Hide();
 	}
 
+	// A rect ad is there to show once one has loaded (the exit dialog sizes itself before showing it).
 	public bool isRectAdsVisible
 	{
 		get{
-			return false;
+			return adRectPlgnin != null && adRectPlgnin.IsLoaded;
 		}
 	}
 
 	public void HideRectAds(bool showBannerAds)
 	{
+		if (AdMobInitError())
+			return;
+		adRectPlgnin.Hide();
+		if (showBannerAds)
+			adBannerPlgnin.Show();
 	}
 
 	public void LoadInterstitial()

@@ -157,7 +157,7 @@ namespace PRIDALIN
 		}
 
 		public static bool isAdRemoved{
-			get{ return false;}
+			get{ return PlayerPrefs.GetInt ("RemoveAd") == 999;}
 			set {
 				// Stores 999 in RemoveAd for removed and 0 otherwise. Removing also hides the
 				// banner at once.

@@ -75,7 +75,11 @@ public class AndroidAdMobController : MonoBehaviour
 	/// <summary>Shows a loaded interstitial: opened next frame, closed by the player the frame after.</summary>
 	public void ShowInterstitialAd()
 	{
-		if (!IsInterstitialLoaded) return;
+		if (!IsInterstitialLoaded)
+		{
+			Debug.Log("ad service: no interstitial loaded to show");
+			return;
+		}
 		IsInterstitialLoaded = false;
 		Later(() => {
 			IsInterstitialOnScreen = true;
@@ -94,6 +98,7 @@ public class AndroidAdMobController : MonoBehaviour
 
 	void Raise(string eventName)
 	{
+		Debug.Log("ad service: " + eventName);
 		List<Action> list;
 		if (listeners.TryGetValue(eventName, out list))
 			foreach (Action handler in list.ToArray()) handler();
@@ -127,11 +132,13 @@ public class GoogleMobileAdBanner
 	public void Show()
 	{
 		visible = true;
+		Debug.Log("ad service: " + Size + " banner shown");
 	}
 
 	public void Hide()
 	{
 		visible = false;
+		Debug.Log("ad service: " + Size + " banner hidden");
 		ShowOnLoad = false;
 	}
 

@@ -171,6 +171,16 @@ namespace GameServer
 			Stop();
 		}
 
+		/// <summary>The host's side: an account another sign-in service registered, with its photo and, for a game, its score.</summary>
+		public void AddAccount(string userName, string fullName, byte[] photo, string gameId = null, string score = null)
+		{
+			lock (gate)
+			{
+				accounts[userName] = new Account { UserName = userName, FullName = fullName, Email = "", Password = "", AccountType = "1", Photo = photo };
+				if (score != null) scores[gameId + "\n" + userName] = score;
+			}
+		}
+
 		/// <summary>The token the last password reset for this email sent by mail (null if none).</summary>
 		public string RecoveryToken(string email)
 		{

@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using PRIDALIN;
+using UnityEngine;
+using Xunit;
+
+// Job 10: the ad manager, the bridge over the ad stand-in, the interstitial after the level map pan
+// and the exit dialog, all through the scene the start builds.
+public class GameAdsTests
+{
+	// What the scripts and the ad service log while the body runs.
+	static List<string> Logs(Action body)
+	{
+		List<string> lines = new List<string>();
+		Action<string> add = lines.Add;
+		EngineDriver.Logged += add;
+		try { body(); }
+		finally { EngineDriver.Logged -= add; }
+		return lines;
+	}
+
+	static GoogleMobileAdBanner Banner(GADBannerSize size)
+	{
+		return AndroidAdMobController.instance.Banners.Single(b => b.Size == size);
+	}
+
+	const string NotStarted = "Call PRIDALINAndroidNativeBridge.Instance.InitAdMobAds first before using Admob Functions";
+
+	[Fact]
+	public void AdManagerStartsAdsOnceAndKeepsTheFirstManager()
+	{
+		using (Scene s = Game.Start())
+		{
+			Assert.Equal("PRIDALINAdManager", s.AdManager.name);
+			Assert.Same(s.AdManager, PRIDALINAdManager.Instance);
+			Assert.Equal(0, PlayerPrefs.GetInt("Orientation", -1));
+			Assert.Equal(s.AdManager.AdMobID, AndroidAdMobController.instance.BannerID);
+			Assert.Equal(TextAnchor.LowerCenter, Banner(GADBannerSize.SMART_BANNER).Anchor);
+			EngineDriver.Frame();
+			Assert.True(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			Assert.True(PRIDALINAdManager.isVisible);
+
+			GameObject second = new GameObject("Another");
+			PRIDALINAdManager duplicate = second.AddComponent<PRIDALINAdManager>();
+			EngineDriver.Frame();
+			Assert.True(second == null);
+			Assert.True(duplicate == null);
+			Assert.Same(s.AdManager, PRIDALINAdManager.Instance);
+			Assert.Single(AndroidAdMobController.instance.Banners);
+		}
+	}
+
+	[Fact]
+	public void ShowAdsShowsAndHidesTheBanner()
+	{
+		using (Scene s = Game.Start())
+		{
+			EngineDriver.Frame();
+			PRIDALINAdManager.ShowAds(false);
+			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			PRIDALINAdManager.ShowAds(true);
+			Assert.True(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			// Removing the ads hides the banner at once, and asking for it again keeps it hidden.
+			PRIDALINAdManager.isAdRemoved = true;
+			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			PRIDALINAdManager.ShowAds(true);
+			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+		}
+	}
+
+	[Fact]
+	public void RemovedAdsAreNotStartedAndTheBridgeRefuses()
+	{
+		string dir;
+		using (Scene s = Game.Start())
+		{
+			dir = Application.persistentDataPath;
+			PRIDALINAdManager.isAdRemoved = true;
+		}
+		using (Scene s = Game.Start(dir))
+		{
+			Assert.Equal("PRIDALINAdManager", s.AdManager.name);
+			Assert.Empty(AndroidAdMobController.instance.Banners);
+			List<string> log = Logs(() => PRIDALINAdManager.ShowAds(true));
+			Assert.Contains(NotStarted, log);
+			Assert.Contains(NotStarted, Logs(() => PRIDALINAndroidNativeBridge.Instance.LoadInterstitial()));
+		}
+	}
+
+	[Fact]
+	public void LevelMapLoadsTheInterstitialAndShowsItAfterThePan()
+	{
+		using (Scene s = Game.Start())
+		{
+			List<string> log = Logs(() => { s.Tap("PlayBtn"); EngineDriver.Step(0.5f); });
+			// Loaded on opening the map; the bridge's listener shows it as soon as it has loaded.
+			Assert.Equal(new[] { "ad service: on_interstitial_ad_loaded", "ad service: on_interstitial_ad_opened", "ad service: on_interstitial_ad_closed" },
+				log.Where(l => l.Contains("interstitial")).ToArray());
+			Assert.False(PRIDALINAndroidNativeBridge.Instance.interstialAdAvailableToLoad);
+			// The pan ends a second after opening: CameraPos asks to show it, and none is left loaded.
+			Assert.Contains("ad service: no interstitial loaded to show", Logs(() => EngineDriver.Step(1f)));
+		}
+	}
+
+	[Fact]
+	public void RemovedAdsGiveNoInterstitialOnTheLevelMap()
+	{
+		using (Scene s = Game.Start())
+		{
+			PRIDALINAdManager.isAdRemoved = true;
+			List<string> log = Logs(() => { s.Tap("PlayBtn"); EngineDriver.Step(2f); });
+			Assert.DoesNotContain(log, l => l.Contains("interstitial"));
+			Assert.True(s.LevelMap.gameObject.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void ExitDialogOpensOnEscapeAndCancelGivesTheBannerBack()
+	{
+		using (Scene s = Game.Start())
+		{
+			PRIDALINAdsScreen dialog = s.ExitDialog;
+			s.Key("Escape", 0);
+			Assert.False(dialog.gameObject.activeSelf);
+			EngineDriver.Step(3f);
+			s.Key("Escape", 0);
+			Assert.True(dialog.gameObject.activeSelf);
+			Assert.False(InputX.enabled);
+			// No rect ad yet: the ads quad is a 10-pixel strip, the title sits right above it.
+			Assert.Equal(10 * 10f / 720, dialog.AdsQuad.localScale.y, 4);
+			Assert.Equal((dialog.AdsQuad.localScale.y + 1) / 2, dialog.TitleMessageQuad.localPosition.y, 4);
+			Assert.True(Banner(GADBannerSize.MEDIUM_RECTANGLE).IsOnScreen);
+			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			// Refused while open.
+			Assert.DoesNotContain(Logs(() => dialog.ShowDialog(true)), l => l.Contains("WaitAndSendScreenSize"));
+
+			s.Tap("Cancel");
+			EngineDriver.Step(0.1f);
+			Assert.False(dialog.gameObject.activeSelf);
+			Assert.True(InputX.enabled);
+			Assert.False(Banner(GADBannerSize.MEDIUM_RECTANGLE).IsOnScreen);
+			Assert.True(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+
+			// The rect ad has loaded: the dialog now makes room for 300x250 pixels of it.
+			s.Key("Escape", 0);
+			Assert.True(PRIDALINAndroidNativeBridge.Instance.isRectAdsVisible);
+			Assert.Equal(10 * 250f / 720, dialog.AdsQuad.localScale.y, 4);
+			Assert.Equal(10 * (1280f / 720) * 300 / 1280, dialog.TitleMessageQuad.localScale.x, 4);
+			Assert.Equal(dialog.TitleMessageQuad.localScale.x, dialog.OkCanelQuad.localScale.x, 4);
+		}
+	}
+
+	[Fact]
+	public void ExitDialogKeepsTheBannerHiddenWhenAskedTo()
+	{
+		using (Scene s = Game.Start())
+		{
+			EngineDriver.Step(3f);
+			s.ExitDialog.ShowDialog(false);
+			s.Tap("Cancel");
+			EngineDriver.Step(0.1f);
+			Assert.False(s.ExitDialog.gameObject.activeSelf);
+			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+		}
+	}
+
+	[Fact]
+	public void ExitDialogOkQuits()
+	{
+		using (Scene s = Game.Start())
+		{
+			EngineDriver.Step(3f);
+			s.Key("Escape", 0);
+			s.Tap("Ok");
+			EngineDriver.Step(0.1f);
+			Assert.True(EngineDriver.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void ExitDialogButtonsColourWhileHeldAndFireOnlyOnTheSameButton()
+	{
+		using (Scene s = Game.Start())
+		{
+			EngineDriver.Step(3f);
+			s.Key("Escape", 0);
+			Material ok = s.ExitDialog.buttons[0].BtnObj.GetComponent<Renderer>().material;
+			EngineDriver.MouseDown(Scene.ScreenPoint("Ok"));
+			EngineDriver.Frame();
+			Assert.Equal(s.ExitDialog.ActiveColor, ok.color);
+			// Released over Cancel: Ok goes back to normal and neither button acts.
+			EngineDriver.MouseUp(Scene.ScreenPoint("Cancel"));
+			EngineDriver.Step(0.5f);
+			Assert.Equal(s.ExitDialog.NormalColor, ok.color);
+			Assert.True(s.ExitDialog.gameObject.activeSelf);
+			Assert.False(EngineDriver.QuitRequested);
+		}
+	}
+
+	[Fact]
+	public void ScreenSizeComesFromTheScreenAndClearsTheRectAdSize()
+	{
+		using (Scene s = Game.Start())
+		{
+			EngineDriver.SetScreen(800, 480);
+			Vector2 got = new Vector2(0, 0);
+			PRIDALINAndroidNativeBridge.Instance.GetAndroidScreenSize((w, h) => got = new Vector2(w, h));
+			Assert.Equal(new Vector2(800, 480), got);
+			Assert.Equal(0, PRIDALINAndroidNativeBridge.rectAdsWidth);
+			Assert.Equal(0, PRIDALINAndroidNativeBridge.rectAdsHeight);
+		}
+	}
+
+	[Fact]
+	public void ShareReadsTheScreenshotThatOnlyADeviceTakes()
+	{
+		using (Scene s = Game.Start())
+		{
+			string img = Path.Combine(Application.persistentDataPath, "img.png");
+			// Off the device the screenshot is not taken, so there is nothing to share.
+			PRIDALINAndroidNativeBridge.Instance.TakeScreenShotToShare();
+			Assert.False(File.Exists(img));
+			Assert.Throws<FileNotFoundException>(() => PRIDALINAndroidNativeBridge.Instance.ShareIntentImage("Look"));
+
+			File.WriteAllBytes(img, new Texture2D(4, 4).EncodeToPNG());
+			PRIDALINAndroidNativeBridge.Instance.ShareIntentImage("Look");
+			Assert.True(File.Exists(img));
+		}
+	}
+}

@@ -184,7 +184,8 @@ public class WheelRotator : MonoBehaviour {
 	void CoinValueMethod()
 	{
 		if (PlayerPrefs.HasKey ("CoinValue")) {
-			CoinValueInt++;
+			// Counts on from the main screen's coins, the count the shop and play area save.
+			CoinValueInt = ++MainScreenScript.CoinValueInt;
 			PRIDALIN.PlayerPrefsX.SetInt ("CoinValue", CoinValueInt);
 			PRIDALIN.PlayerPrefsX.Save ();
 			MainScreenScript.instance.CoinValueTxt.text = CoinValueInt.ToString ();

@@ -90,6 +90,8 @@ public partial class Scene
 			if (t) b.Append(" text \"" + t.text + "\"");
 			Collider c = go.GetComponent<Collider>();
 			if (c) b.Append(c.enabled ? " tappable" : " not tappable");
+			AudioSource a = go.GetComponent<AudioSource>();
+			if (a) b.Append(a.mute ? " muted" : " sound on");
 			Renderer r = go.GetComponent<Renderer>();
 			if (r && r.material) b.AppendFormat(CultureInfo.InvariantCulture, " material {0} alpha {1:f1}", r.material.name, r.material.color.a);
 			b.AppendLine();

@@ -234,6 +234,9 @@ public partial class Scene : IDisposable
 		EngineDriver.DrawGizmos();
 		Loader.isExecute = true;
 		EngineDriver.DrawGizmos();
+		Stars.RingsInLevelsBool = true;
+		EngineDriver.DrawGizmos();
+		LevelScreenScript.LevelNo = 0;
 		EngineDriver.EditorMode = false;
 		area.SetActive(false);
 	}

@@ -168,7 +168,8 @@ public class LeaderBoard : MonoBehaviour {
 			{
 				if(forceScoreWrite)
 				{
-					PRIDALIN.PlayerPrefsX.SetString("LevelStarsPlayerPref",selfScore);
+					// Stored in the form StarSystem reads back (per-level records), not the compact score list.
+					PRIDALIN.PlayerPrefsX.SetString("LevelStarsPlayerPref",Newtonsoft.Json.JsonConvert.SerializeObject(new DemoFinalStars{MainClass=System.Array.ConvertAll(StarSystem.Instance.DeserializeScore(selfScore).s,x=>new DemoAllStarConditions{BestScore=x})}));
 					PRIDALIN.PlayerPrefsX.Save();
 				}
 				else 

@@ -842,6 +842,7 @@ public class ScoreCounter : MonoBehaviour
         {
             AvoidFishPopUp.gameObject.SetActive(true);
             BGLoaderScript.Fishes[i].gameObject.SetActive(true);
+            BGLoaderScript.StartCoroutine(BGLoaderScript.RandomMovement(i));
         }
     }
     void FishesOnThree()
@@ -850,6 +851,7 @@ public class ScoreCounter : MonoBehaviour
         {
             AvoidFishPopUp.gameObject.SetActive(true);
             BGLoaderScript.Fishes[i].gameObject.SetActive(true);
+            BGLoaderScript.StartCoroutine(BGLoaderScript.RandomMovement(i));
         }
     }
     void FishesOnFour()
@@ -858,6 +860,7 @@ public class ScoreCounter : MonoBehaviour
         {
             AvoidFishPopUp.gameObject.SetActive(true);
             BGLoaderScript.Fishes[i].gameObject.SetActive(true);
+            BGLoaderScript.StartCoroutine(BGLoaderScript.RandomMovement(i));
         }
     }
     /// <summary>

@@ -128,6 +128,12 @@ public class StarSystem : MonoBehaviour {
 	}
 	void RingsLevel()
 	{
+		for(int i= 0 ; i<200;i++)
+		{
+			LevelScreenScript.LevelNo = i+1;
+			BgScript.Start();
+			RingsInLevel[i] = BgScript.RingsInTheLevel[i];
+		}
 	}
 	public void CountStars()
 	{

@@ -11,6 +11,7 @@ public static class Fresh
 	public static string Engine()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N"));
+		EngineDriver.RandomSeed = 7;
 		EngineDriver.Reset(dir);
 		return dir;
 	}
@@ -21,6 +22,7 @@ public static class Game
 	// The scene as the start loads it, in a fresh data folder (or the given one, to start again).
 	public static Scene Start(string dir = null)
 	{
+		EngineDriver.RandomSeed = 7;
 		return Scene.Load(dir ?? Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N")));
 	}
 }

@@ -17,6 +17,8 @@ namespace UnityEngine
 		// Application.systemLanguage: null = the host's UI culture.
 		public static SystemLanguage? SystemLanguage { get { return Application.language; } set { Application.language = value; } }
 		public static event Action<string> Logged;
+		// When set, every Reset starts Random over from this seed (repeatable runs).
+		public static int? RandomSeed;
 
 		// Debug.Log/LogWarning/LogError land here.
 		public static void WriteLog(string text)
@@ -31,6 +33,7 @@ namespace UnityEngine
 			Scheduler.Clear();
 			Physics.Reset();
 			GL.Reset();
+			if (RandomSeed.HasValue) Random.Seed(RandomSeed.Value);
 			Resources.Reset();
 			Input.Reset();
 			Time.Reset();

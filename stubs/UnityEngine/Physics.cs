@@ -123,12 +123,9 @@ namespace UnityEngine
 		{
 			List<Collider> live = new List<Collider>();
 			foreach (Object o in Runtime.FindActive(typeof(Collider))) if (((Collider)o).Live) live.Add((Collider)o);
-			foreach (Object o in Runtime.FindActive(typeof(Rigidbody)))
-			{
-				Rigidbody rb = (Rigidbody)o;
-				rb.Integrate(dt);
-				if (!rb.isKinematic) PushOut(rb, live);
-			}
+			List<Object> bodies = new List<Object>(Runtime.FindActive(typeof(Rigidbody)));
+			foreach (Object o in bodies) ((Rigidbody)o).Integrate(dt);
+			foreach (Object o in bodies) if (!((Rigidbody)o).isKinematic) PushOut((Rigidbody)o, live);
 			Triggers(live);
 		}
 
@@ -150,10 +147,13 @@ namespace UnityEngine
 						if (d < best) { best = d; axis = i; sign = up < down ? 1f : -1f; }
 					}
 					if (best <= 0f) continue;
-					Vector3 push = Shapes.Axis(axis, best * sign);
-					rb.transform.position += push;
+					// two moving bodies share the correction and stop only their closing speed
+					Rigidbody them = other.attachedRigidbody;
+					bool moving = them != null && !them.isKinematic;
+					rb.transform.position += Shapes.Axis(axis, best * sign * (moving ? 0.5f : 1f));
 					Vector3 v = rb.velocity;
-					if (Shapes.At(v, axis) * sign < 0f) rb.velocity = v - Shapes.Axis(axis, Shapes.At(v, axis));
+					float closing = Shapes.At(v, axis) - (moving ? Shapes.At(them.velocity, axis) : 0f);
+					if (closing * sign < 0f) rb.velocity = v - Shapes.Axis(axis, closing * (moving ? 0.5f : 1f));
 				}
 			}
 		}

@@ -21,7 +21,10 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+
+		// EngineDriver.Reset with a RandomSeed: the same numbers every run.
+		internal static void Seed(int seed) { rng = new System.Random(seed); }
 
 		// A number between 0 and 1, both ends included.
 		static float Value => rng.Next(0, 0x1000001) / (float)0x1000000;

@@ -15,6 +15,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient http = new HttpClient();
 		volatile bool done;
+		readonly Task fetch;
 		byte[] data = new byte[0];
 		string err;
 
@@ -24,11 +25,20 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			Task.Run(() => Fetch(postData, headers));
+			fetch = Task.Run(() => Fetch(postData, headers));
 		}
 
 		public string url { get; }
-		public bool isDone => done;
+		// A server on this machine answers before the script looks again: the first look waits for the
+		// answer (10 s at most), so runs do not depend on how fast the machine is.
+		public bool isDone
+		{
+			get
+			{
+				if (!done) ((IAsyncResult)fetch).AsyncWaitHandle.WaitOne(10000);
+				return done;
+			}
+		}
 		public byte[] bytes => data;
 		public string text => Encoding.UTF8.GetString(data);
 		// null on success, else what went wrong (e.g. "404 Not Found").

@@ -195,6 +195,8 @@ public partial class Scene : IDisposable
 		Sound.UISource = Obj("UISource", Sound.transform, Vector3.zero).AddComponent<AudioSource>();
 		Sound.PlayAreaSource = Obj("PlayAreaSource", Sound.transform, Vector3.zero).AddComponent<AudioSource>();
 		Sound.MainBGSource = Obj("MainBGSource", Sound.transform, Vector3.zero).AddComponent<AudioSource>();
+		Sound.MainBGSource.clip = Clip("BackgroundMusic");
+		Sound.MainBGSource.Play();
 		foreach (FieldInfo f in typeof(AllSoundController).GetFields())
 			if (f.FieldType == typeof(AudioClip)) f.SetValue(Sound, Clip(f.Name));
 		Sound.MainScript = Main;

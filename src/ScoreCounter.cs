@@ -140,6 +140,13 @@ public class ScoreCounter : MonoBehaviour
         }
     }
     /// <summary>
+    /// After a resume the background music plays again.
+    /// </summary>
+    void SoundOnSound()
+    {
+        AllSoundController.instance.MainBGSource.Play();
+    }
+    /// <summary>
     /// Input stays off for 2 s while the popup slides in. Each booster count is loaded from prefs.
     /// A missing key is written as 0, and that booster shows "X0" with its add-counter hidden.
     /// </summary>

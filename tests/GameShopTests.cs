@@ -333,8 +333,11 @@ public class GameShopTests
 
 			EngineDriver.Pause(true);
 			AssertSound(s, true);
+			s.Sound.MainBGSource.Stop();
 			EngineDriver.Pause(false);
 			AssertSound(s, false);
+			EngineDriver.Step(0.3f);
+			Assert.True(s.Sound.MainBGSource.isPlaying);
 		}
 	}
 }

@@ -13,6 +13,7 @@ public static class Fresh
 		string dir = Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N"));
 		EngineDriver.RandomSeed = 7;
 		EngineDriver.Reset(dir);
+		PRIDALIN.InputX.enabled = true; // the game's input gate as a fresh start has it
 		return dir;
 	}
 }

@@ -28,6 +28,20 @@ public class GameShopTests
 	}
 
 	// The main screen after its start-up, with the shop open and input back.
+	static void OpenWheel(Scene s)
+	{
+		EngineDriver.Step(3f);
+		s.Tap("WheelBtn");
+		EngineDriver.Step(1f);
+	}
+
+	static void AssertSpinFree(Scene s)
+	{
+		Assert.True(s.Wheel.Rotate);
+		Assert.False(s.Wheel.SorryObj.activeSelf);
+		Assert.Equal(DateTime.Now.Day, Pref("DateComparison"));
+	}
+
 	static void OpenShop(Scene s)
 	{
 		EngineDriver.Step(3f);
@@ -40,12 +54,8 @@ public class GameShopTests
 	{
 		using (Scene s = Game.Start())
 		{
-			EngineDriver.Step(3f);
-			s.Tap("WheelBtn");
-			EngineDriver.Step(1f);
-			Assert.True(s.Wheel.Rotate);
-			Assert.False(s.Wheel.SorryObj.activeSelf);
-			Assert.Equal(DateTime.Now.Day, Pref("DateComparison"));
+			OpenWheel(s);
+			AssertSpinFree(s);
 
 			s.Tap("StopCollider");
 			Assert.False(InputX.enabled);
@@ -71,9 +81,7 @@ public class GameShopTests
 	{
 		using (Scene s = Game.Start())
 		{
-			EngineDriver.Step(3f);
-			s.Tap("WheelBtn");
-			EngineDriver.Step(1f);
+			OpenWheel(s);
 			// angle, text, bomb, magnet, thunder, coin paid by that band
 			var bands = new (float, string, int, int, int, int)[]
 			{
@@ -119,9 +127,7 @@ public class GameShopTests
 		string dir = NewDir();
 		using (Scene s = Game.Start(dir))
 		{
-			EngineDriver.Step(3f);
-			s.Tap("WheelBtn");
-			EngineDriver.Step(1f);
+			OpenWheel(s);
 			s.Tap("StopCollider");
 			EngineDriver.Step(8f);
 			s.Tap("CloseBtn");
@@ -134,9 +140,7 @@ public class GameShopTests
 		}
 		using (Scene s = Game.Start(dir))
 		{
-			EngineDriver.Step(3f);
-			s.Tap("WheelBtn");
-			EngineDriver.Step(1f);
+			OpenWheel(s);
 			Assert.True(s.Wheel.SorryObj.activeSelf);
 			Assert.False(s.Main.StopCollider.gameObject.activeSelf);
 			Assert.False(s.Main.StopCollider.GetComponent<Collider>().enabled);
@@ -150,12 +154,8 @@ public class GameShopTests
 		}
 		using (Scene s = Game.Start(dir))
 		{
-			EngineDriver.Step(3f);
-			s.Tap("WheelBtn");
-			EngineDriver.Step(1f);
-			Assert.True(s.Wheel.Rotate);
-			Assert.False(s.Wheel.SorryObj.activeSelf);
-			Assert.Equal(DateTime.Now.Day, Pref("DateComparison"));
+			OpenWheel(s);
+			AssertSpinFree(s);
 			s.Tap("StopCollider");
 			Assert.True(s.Wheel.AutoRotate);
 		}

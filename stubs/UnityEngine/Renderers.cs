@@ -13,16 +13,7 @@ namespace UnityEngine
 		// The first read makes this renderer its own copy of the shared material, as the engine does.
 		public Material material
 		{
-			get
-			{
-				if (!ownCopy && Object.IsAlive(shared))
-				{
-					shared = Object.Instantiate(shared);
-					shared.name = shared.name.Replace("(Clone)", "(Instance)");
-					ownCopy = true;
-				}
-				return shared;
-			}
+			get { return OwnCopy.Of(ref shared, ref ownCopy); }
 			set { shared = value; ownCopy = true; }
 		}
 
@@ -46,6 +37,21 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
+	static class OwnCopy
+	{
+		// The first read swaps the shared asset for a copy of its own, named "(Instance)" as the engine names it.
+		internal static T Of<T>(ref T shared, ref bool ownCopy) where T : Object
+		{
+			if (!ownCopy && Object.IsAlive(shared))
+			{
+				shared = Object.Instantiate(shared);
+				shared.name = shared.name.Replace("(Clone)", "(Instance)");
+				ownCopy = true;
+			}
+			return shared;
+		}
+	}
+
 	public class MeshFilter : Component
 	{
 		Mesh shared;
@@ -55,16 +61,7 @@ namespace UnityEngine
 		// The first read makes this filter its own copy of the shared mesh, as the engine does.
 		public Mesh mesh
 		{
-			get
-			{
-				if (!ownCopy && Object.IsAlive(shared))
-				{
-					shared = Object.Instantiate(shared);
-					shared.name = shared.name.Replace("(Clone)", "(Instance)");
-					ownCopy = true;
-				}
-				return shared;
-			}
+			get { return OwnCopy.Of(ref shared, ref ownCopy); }
 			set { shared = value; ownCopy = true; }
 		}
 	}

@@ -9,7 +9,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
-		string data = Path.Combine(Path.GetTempPath(), "ringtoss-data");
+		string data = Path.Combine(Path.GetTempPath(), "game-data");
 		EngineDriver.LogToConsole = true;
 		Scene scene = Scene.Load(data);
 		Console.WriteLine("ready");

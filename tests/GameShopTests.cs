@@ -10,7 +10,7 @@ public class GameShopTests
 {
 	static string NewDir()
 	{
-		return Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N"));
+		return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 	}
 
 	static int Pref(string key)

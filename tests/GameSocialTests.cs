@@ -42,7 +42,7 @@ public class GameSocialTests : IDisposable
 	static string HudText() { return Hud().StatusTextMesh.text; }
 	static PRIDALINHud Hud() { return PRIDALINHud.Instance; }
 	static GameObject Marker(int level) { return EngineDriver.Objects.First(o => o.name == "Friend$" + level); }
-	static Color Pixel(Renderer r) { return ((Texture2D)r.material.mainTexture).GetPixel(1, 1); }
+	static Color Pixel(Renderer r) { return ((Texture2D)r.material.mainTexture).GetPixels32()[0]; }
 
 	// Ready (ServerDetails fetched), then the main screen's login button; the flow ends 5 s later.
 	void Login()

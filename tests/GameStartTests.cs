@@ -9,7 +9,7 @@ using Xunit;
 // Issue "The start": the saved state applied at start, the level map, and starting a level.
 public class GameStartTests
 {
-	static string NewDir() { return Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N")); }
+	static string NewDir() { return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")); }
 
 	// A first launch that saves what a player left behind: muted sound, coins, three levels done.
 	static string SavedGame()

@@ -99,7 +99,7 @@ public class SocialTests : IDisposable
 	public void InitFetchesServerDetails()
 	{
 		bool done = false;
-		m.Init(7, "ringtoss", () => done = true, PRIDALINMultiplayerSocialManager.InvitationType.JustInvite);
+		m.Init(7, "game", () => done = true, PRIDALINMultiplayerSocialManager.InvitationType.JustInvite);
 		Until(() => done);
 		Assert.Equal(7, m.GameIndexID);
 		Assert.Equal("127.0.0.1", PRIDALINMultiplayerSocialManager.MasterServerAddress);
@@ -118,7 +118,7 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
-	public void EltetixLoginRightAndWrongPassword()
+	public void PasswordLoginRightAndWrongPassword()
 	{
 		Register("ann");
 		string error = null;
@@ -262,7 +262,7 @@ public class SocialTests : IDisposable
 		Assert.True(ok.Value);
 		Until(() => m.Self.profilePictureLoaded);
 		Assert.Equal(100, m.Self.ProfilePicture.width);
-		Assert.Equal(new Color(1, 0, 0, 1), m.Self.ProfilePicture.GetPixel(50, 50));
+		Assert.Equal(new Color(1, 0, 0, 1), (Color)m.Self.ProfilePicture.GetPixels32()[50 * 100 + 50]);
 	}
 
 	[Fact]
@@ -298,7 +298,7 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
-	public void EltetixLoadFriendsData()
+	public void PasswordAccountLoadsFriendsData()
 	{
 		Register("bob");
 		Register("ann");
@@ -379,7 +379,7 @@ public class SocialTests : IDisposable
 	public void InviteNotificationNamesSenderAndKind()
 	{
 		bool done = false;
-		m.Init(3, "ringtoss", () => done = true, PRIDALINMultiplayerSocialManager.InvitationType.Challenge);
+		m.Init(3, "game", () => done = true, PRIDALINMultiplayerSocialManager.InvitationType.Challenge);
 		Until(() => done);
 		Register("ann");
 		Login("ann");
@@ -444,7 +444,7 @@ public class SocialTests : IDisposable
 		PRIDALINUserEnvelope friend = Assert.Single(m.listOfFriends);
 		Until(() => friend.profilePictureLoaded);
 		Assert.Equal("Gus Lee", friend.FullName);
-		Assert.Equal(new Color(0, 0, 1, 1), friend.ProfilePicture.GetPixel(1, 1));
+		Assert.Equal(new Color(0, 0, 1, 1), (Color)friend.ProfilePicture.GetPixels32()[0]);
 	}
 
 	[Fact]
@@ -458,7 +458,7 @@ public class SocialTests : IDisposable
 		bool? invited = null;
 		m.InviteFriends("Play", "Join me", s => invited = s);
 		Assert.True(invited);
-		m.BragOnFacebook("I scored 900", "Ring toss");
+		m.BragOnFacebook("I scored 900", "the game");
 		m.PostBragStory(new PRIDALINUserEnvelope("fb2"), "brag");
 
 		Assert.Equal(3, FB.Host.Posts.Count);
@@ -499,7 +499,7 @@ public class SocialTests : IDisposable
 		Assert.Equal("Not Logged in", photo);
 		Assert.Null(found);
 
-		// Only Eltetix accounts upload photos.
+		// Only password accounts upload photos.
 		FB.Host.AddUser("fb1", "Fay Bee", null);
 		FbLogin("fb1");
 		m.UploadPhoto(new Texture2D(2, 2), (t, s) => photo = t);
@@ -535,7 +535,7 @@ public class SocialTests : IDisposable
 		string up = PRIDALINMultiplayerSocialManager.WebServiceURL;
 		PRIDALINMultiplayerSocialManager.WebServiceURL = "http://127.0.0.1:1/Multiplayer.asmx";
 		bool done = false;
-		m.Init(7, "ringtoss", () => done = true, PRIDALINMultiplayerSocialManager.InvitationType.JustInvite);
+		m.Init(7, "game", () => done = true, PRIDALINMultiplayerSocialManager.InvitationType.JustInvite);
 		EngineDriver.Step(4f);
 		Settle();
 		Assert.False(done);

@@ -10,7 +10,7 @@ public static class Fresh
 {
 	public static string Engine()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N"));
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		EngineDriver.RandomSeed = 7;
 		EngineDriver.Reset(dir);
 		PRIDALIN.InputX.enabled = true; // the game's input gate as a fresh start has it
@@ -24,6 +24,6 @@ public static class Game
 	public static Scene Start(string dir = null)
 	{
 		EngineDriver.RandomSeed = 7;
-		return Scene.Load(dir ?? Path.Combine(Path.GetTempPath(), "ringtoss-tests", Guid.NewGuid().ToString("N")));
+		return Scene.Load(dir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
 	}
 }

@@ -43,7 +43,7 @@ public class ToolkitDrawingTests
 		RenderTexture.active = rt;
 		t.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0);
 		RenderTexture.active = null;
-		return t.GetPixel(x, y);
+		return t.GetPixels32()[y * t.width + x];
 	}
 
 	static void Tap(float x, float y)

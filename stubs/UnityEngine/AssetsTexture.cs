@@ -8,8 +8,8 @@ using BigGustave;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum RenderTextureFormat { ARGB32 = 0, R8 = 16 }
+	public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+	public enum RenderTextureFormat { ARGB32, R8 }
 
 	public class Texture : Object
 	{
@@ -46,7 +46,7 @@ namespace UnityEngine
 		// Outside the texture the coordinates repeat (the default wrap mode).
 		int Wrap(int i, int n) => ((i % n) + n) % n;
 
-		public Color GetPixel(int x, int y) => px[Wrap(y, h) * w + Wrap(x, w)];
+		Color GetPixel(int x, int y) => px[Wrap(y, h) * w + Wrap(x, w)];
 
 		public void SetPixel(int x, int y, Color color) => Put(x, y, color);
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+	public enum PrimitiveType { Cube, Quad }
 
 	public sealed class GameObject : Object
 	{
@@ -101,8 +101,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(type.ToString());
 			go.AddComponent<MeshFilter>().sharedMesh = Primitives.Get(type);
 			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-			else go.AddComponent<BoxCollider>();
+			go.AddComponent<BoxCollider>();
 			return go;
 		}
 

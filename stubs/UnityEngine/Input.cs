@@ -5,19 +5,11 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
-	}
+	public enum KeyCode { Escape, A, D, W }
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
 
@@ -81,7 +73,7 @@ namespace UnityEngine
 			Vector2 delta = pressedNow ? new Vector2(0f, 0f) : pointer - pointerAtFrameStart;
 			TouchPhase phase = pressedNow ? TouchPhase.Began : releasedNow ? TouchPhase.Ended
 				: (delta.x != 0f || delta.y != 0f) ? TouchPhase.Moved : TouchPhase.Stationary;
-			touchList = new[] { new Touch { fingerId = 0, position = pointer, deltaPosition = delta, phase = phase } };
+			touchList = new[] { new Touch { position = pointer, phase = phase } };
 		}
 
 		internal static void Reset()

@@ -61,39 +61,6 @@ namespace UnityEngine
 		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; } = Vector3.zero;
-		public float radius { get; set; } = 0.5f;
-
-		float WorldRadius { get { Vector3 l = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(l.x), Mathf.Max(Mathf.Abs(l.y), Mathf.Abs(l.z))); } }
-		internal override void LocalBox(out Vector3 c, out Vector3 s)
-		{
-			Vector3 l = transform.lossyScale;
-			float r = WorldRadius * 2f;
-			c = center;
-			s = new Vector3(l.x == 0f ? 0f : r / Mathf.Abs(l.x), l.y == 0f ? 0f : r / Mathf.Abs(l.y), l.z == 0f ? 0f : r / Mathf.Abs(l.z));
-		}
-
-		internal override bool Raycast(Ray ray, float maxDistance, out RaycastHit hit)
-		{
-			hit = new RaycastHit();
-			Vector3 c = transform.TransformPoint(center);
-			float r = WorldRadius;
-			Vector3 oc = ray.origin - c;
-			float b = Vector3.Dot(oc, ray.direction);
-			float q = Vector3.Dot(oc, oc) - r * r;
-			float disc = b * b - q;
-			if (disc < 0f) return false;
-			float t = -b - Mathf.Sqrt(disc);
-			if (t < 0f) { if (q <= 0f) return false; t = 0f; }
-			if (t > maxDistance) return false;
-			Vector3 p = ray.GetPoint(t);
-			hit = new RaycastHit { point = p, normal = (p - c).normalized, distance = t, collider = this };
-			return true;
-		}
-	}
-
 	public static class Physics
 	{
 		const int DefaultRaycastLayers = ~(1 << 2);

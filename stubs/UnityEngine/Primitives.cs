@@ -15,8 +15,7 @@ namespace UnityEngine
 				q.uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
 				return q;
 			}
-			Vector3 h = (type == PrimitiveType.Plane ? new Vector3(10f, 0f, 10f)
-				: type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder ? new Vector3(1f, 2f, 1f) : Vector3.one) * 0.5f;
+			Vector3 h = Vector3.one * 0.5f;
 			Vector3[] corners = new Vector3[8];
 			for (int i = 0; i < 8; i++)
 				corners[i] = new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z);

@@ -8,7 +8,6 @@ namespace UnityEngine
 		public float drag { get; set; }
 		public float angularDrag { get; set; } = 0.05f;
 		public float mass { get; set; } = 1f;
-		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
 		const float maxAngularVelocity = 7f;
 		Vector3 force, torque;
@@ -31,7 +30,7 @@ namespace UnityEngine
 			force = torque = Vector3.zero;
 			if (isKinematic || mass <= 0f) return;
 			Vector3 v = velocity + f / mass * dt;
-			if (useGravity) v += Physics.gravity * dt;
+			v += Physics.gravity * dt;
 			v *= Mathf.Max(0f, 1f - drag * dt);
 			velocity = v;
 			transform.position += v * dt;

@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Component> components = new List<Component>();
 		static readonly List<Component> pending = new List<Component>();
+		static readonly HashSet<Component> pendingSet = new HashSet<Component>();
 		static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
 		static int scriptDepth;
 
@@ -44,7 +45,7 @@ namespace UnityEngine
 
 		internal static void Refresh(Component c)
 		{
-			if (!Running) { if (!pending.Contains(c)) pending.Add(c); return; }
+			if (!Running) { if (pendingSet.Add(c)) pending.Add(c); return; }
 			Apply(c);
 		}
 
@@ -72,6 +73,7 @@ namespace UnityEngine
 			{
 				Component[] list = pending.ToArray();
 				pending.Clear();
+				pendingSet.Clear();
 				foreach (Component c in list) Apply(c);
 			}
 			foreach (Component c in components.ToArray())
@@ -155,7 +157,7 @@ namespace UnityEngine
 		{
 			c.destroyed = true;
 			components.Remove(c);
-			pending.Remove(c);
+			if (pendingSet.Remove(c)) pending.Remove(c);
 			if (c is MonoBehaviour mb) { Scheduler.StopCoroutines(mb, null); Scheduler.CancelInvoke(mb, null); }
 			Physics.Forget(c);
 		}
@@ -174,6 +176,7 @@ namespace UnityEngine
 			components.Clear();
 			objects.Clear();
 			pending.Clear();
+			pendingSet.Clear();
 			destroyQueue.Clear();
 			scriptDepth = 0;
 		}

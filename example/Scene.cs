@@ -32,7 +32,6 @@ public partial class Scene : IDisposable
 	{
 		EngineDriver.Reset(dataDir);
 		EngineDriver.TouchMode = true;
-		ResetStatics();
 		Scene s = new Scene();
 		s.Server = new GameServer.SoapServer();
 		s.Server.Start();
@@ -71,22 +70,6 @@ public partial class Scene : IDisposable
 	}
 
 	public void Dispose() { Close(); }
-
-	// A fresh start of the program: the game's static state as it is before the scene loads.
-	static void ResetStatics()
-	{
-		LevelScreenScript.LevelNo = 0;
-		LevelScreenScript.LevelCompleteInt = 0;
-		LevelScreenScript.x = 0;
-		ScoreCounter.RingsInsideCounter = 0;
-		ScoreCounter.RingsInsideNames = string.Empty;
-		MainScreenScript.CoinValueInt = 0;
-		PRIDALINAdManager.isAdCalled = false;
-		// The ad bridge's state of the last run (ads started, its banners) goes with the engine's objects.
-		foreach (string f in new[] { "adsInitDone", "adBannerPlgnin", "adRectPlgnin", "IsInterstisialsAdReady" })
-			typeof(PRIDALINAndroidNativeBridge).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		InputX.enabled = true;
-	}
 
 	// ---- building blocks -------------------------------------------------------------------
 

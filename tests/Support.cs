@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,23 @@ public static class Game
 	public static Scene Start(string dir = null)
 	{
 		EngineDriver.RandomSeed = 7;
+		ResetStatics();
 		return Scene.Load(dir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+	}
+
+	// The game's static state as a new process has it: tests start several scenes in one process.
+	static void ResetStatics()
+	{
+		LevelScreenScript.LevelNo = 0;
+		LevelScreenScript.LevelCompleteInt = 0;
+		LevelScreenScript.x = 0;
+		ScoreCounter.RingsInsideCounter = 0;
+		ScoreCounter.RingsInsideNames = string.Empty;
+		MainScreenScript.CoinValueInt = 0;
+		PRIDALIN.PRIDALINAdManager.isAdCalled = false;
+		// The ad bridge's state of the last run (ads started, its banners) goes with the engine's objects.
+		foreach (string f in new[] { "adsInitDone", "adBannerPlgnin", "adRectPlgnin", "IsInterstisialsAdReady" })
+			typeof(PRIDALINAndroidNativeBridge).GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		PRIDALIN.InputX.enabled = true;
 	}
 }

@@ -110,6 +110,7 @@ public class TweenController : MonoBehaviour
         }
         Vector3 start = Vector3.zero;
         Loops = 0;
+        isAnimationGoingReverse = false;
         switch (animationMode)
         {
             case Animation2D.AnimationMode.EulerAngles: start = ChangeToMyFormat(objTransform.eulerAngles); break;

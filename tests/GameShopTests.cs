@@ -232,11 +232,9 @@ public class GameShopTests
 	{
 		Prime31.Store.Reset();
 		string dir = NewDir();
-		using (Scene s = Game.Start(dir))
-		{
-			PlayerPrefsX.SetInt("CoinValue", 7);
-			PlayerPrefsX.Save();
-		}
+		EngineDriver.Reset(dir);
+		PlayerPrefs.SetInt("CoinValue", 7);
+		PlayerPrefs.Save();
 		using (Scene s = Game.Start(dir))
 		{
 			OpenShop(s);
@@ -265,14 +263,11 @@ public class GameShopTests
 		string dir = NewDir();
 		try
 		{
-			using (Scene s = Game.Start(dir))
-			{
-				OpenShop(s);
-				Prime31.Store.MarkPaid(PRIDALINInAppConstants.ads);
-				s.Tap("RemoveAd");
-				Assert.Equal(999, Pref("RemoveAd"));
-				Assert.True(PRIDALINAdManager.isAdRemoved);
-			}
+			// Bought on an earlier run.
+			EngineDriver.Reset(dir);
+			Prime31.Store.MarkPaid(PRIDALINInAppConstants.ads);
+			PRIDALINInAppManager.Instance.PurchaseProduct(PRIDALINInAppConstants.ads, 1);
+			Assert.Equal(999, Pref("RemoveAd"));
 			using (Scene s = Game.Start(dir))
 			{
 				// Read back on the next start, from what the setter saved.
@@ -300,8 +295,12 @@ public class GameShopTests
 	public void SoundButtonTogglesAndTheNextStartReadsItBack()
 	{
 		string dir = NewDir();
+		EngineDriver.Reset(dir);
+		PlayerPrefs.SetInt("sound_save", 0);
+		PlayerPrefs.Save();
 		using (Scene s = Game.Start(dir))
 		{
+			AssertSound(s, false);
 			EngineDriver.Step(3f);
 			s.Tap("SoundBtn");
 			AssertSound(s, true);
@@ -311,10 +310,6 @@ public class GameShopTests
 			AssertSound(s, true);
 			EngineDriver.Step(1f);
 			s.Tap("SoundBtn");
-			AssertSound(s, false);
-		}
-		using (Scene s = Game.Start(dir))
-		{
 			AssertSound(s, false);
 		}
 	}

@@ -11,20 +11,18 @@ public class GameStartTests
 {
 	static string NewDir() { return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")); }
 
-	// A first launch that saves what a player left behind: muted sound, coins, three levels done.
+	// What a player left behind, saved on a fresh engine: muted sound, coins, three levels done.
 	static string SavedGame()
 	{
 		string dir = NewDir();
-		using (Game.Start(dir))
-		{
-			DemoFinalStars saved = new DemoFinalStars { MainClass = Enumerable.Range(0, 200).Select(i => new DemoAllStarConditions()).ToArray() };
-			for (int i = 0; i < 3; i++) { saved.MainClass[i].BestScore = 150; saved.MainClass[i].BestStars = 3; }
-			PlayerPrefs.SetInt("sound_save", 1);
-			PlayerPrefs.SetInt("CoinValue", 25);
-			PlayerPrefs.SetInt("levelcompleted", 3);
-			PlayerPrefs.SetString("LevelStarsPlayerPref", JsonConvert.SerializeObject(saved));
-			PlayerPrefs.Save();
-		}
+		EngineDriver.Reset(dir);
+		DemoFinalStars saved = new DemoFinalStars { MainClass = Enumerable.Range(0, 200).Select(i => new DemoAllStarConditions()).ToArray() };
+		for (int i = 0; i < 3; i++) { saved.MainClass[i].BestScore = 150; saved.MainClass[i].BestStars = 3; }
+		PlayerPrefs.SetInt("sound_save", 1);
+		PlayerPrefs.SetInt("CoinValue", 25);
+		PlayerPrefs.SetInt("levelcompleted", 3);
+		PlayerPrefs.SetString("LevelStarsPlayerPref", JsonConvert.SerializeObject(saved));
+		PlayerPrefs.Save();
 		return dir;
 	}
 

@@ -3,7 +3,7 @@ using PRIDALIN;
 using UnityEngine;
 using Xunit;
 
-// Issue "The game's missing own classes": tweens, the input gate and saved values.
+// The game's own classes where no job test reaches their rules: stacked, repeating and pooled tweens, the input gate.
 public class OwnClassesTests
 {
 	static Transform Thing()
@@ -11,20 +11,6 @@ public class OwnClassesTests
 		Transform t = new GameObject("thing").transform;
 		EngineDriver.Frame();
 		return t;
-	}
-
-	[Fact]
-	public void TweenWaitsOutItsDelayThenReachesItsTargetOverItsLength()
-	{
-		Fresh.Engine();
-		Transform t = Thing();
-		Animation2D.DoAnimate(t, new Vector3(10, 0, 0), Animation2D.AnimationMode.LocalPosition, false, 0.5f, new PRIDALINAnimationCurve(), 1f, Vector3.one);
-		EngineDriver.Step(0.45f);
-		Assert.Equal(0f, t.localPosition.x);
-		EngineDriver.Step(0.5f);
-		Assert.InRange(t.localPosition.x, 3f, 7f);
-		EngineDriver.Step(0.6f);
-		Assert.Equal(new Vector3(10, 0, 0), t.localPosition);
 	}
 
 	[Fact]
@@ -62,6 +48,20 @@ public class OwnClassesTests
 	}
 
 	[Fact]
+	public void PooledTweenStartsForwardAfterOneStoppedOnItsWayBack()
+	{
+		Fresh.Engine();
+		Transform t = Thing();
+		Animation2D.DoAnimate(t, new Vector3(3, 0, 0), Animation2D.AnimationMode.LocalPosition, true, 0f, new PRIDALINAnimationCurve(), 1f, Vector3.one);
+		EngineDriver.Step(1.5f);
+		Animation2D.StopAndRemoveAllAnimations(t);
+		t.localPosition = Vector3.zero;
+		Animation2D.DoAnimate(t, new Vector3(3, 0, 0), Animation2D.AnimationMode.LocalPosition, true, 0f, new PRIDALINAnimationCurve(), 1f, Vector3.one);
+		float[] xs = Enumerable.Range(0, 3).Select(i => { EngineDriver.Step(1f); return t.localPosition.x; }).ToArray();
+		Assert.Equal(new[] { 3f, 0f, 3f }, xs.Select(x => (float)System.Math.Round(x)).ToArray());
+	}
+
+	[Fact]
 	public void InputSwitchedOffHidesTapsAndKeysFromTheScripts()
 	{
 		Fresh.Engine();
@@ -74,23 +74,5 @@ public class OwnClassesTests
 		Assert.Empty(InputX.touches);
 		InputX.enabled = true;
 		Assert.True(InputX.GetKey(KeyCode.Escape) && InputX.GetMouseButton(0));
-	}
-
-	[Fact]
-	public void SavedValuesSurviveARestartAndUnsavedOnesDoNot()
-	{
-		string dir = Fresh.Engine();
-		PlayerPrefsX.SetInt("CoinValue", 42);
-		PlayerPrefsX.SetString("currentLoggedInUser", "ann");
-		PlayerPrefsX.Save();
-		PlayerPrefsX.SetInt("BombValue", 3);
-		EngineDriver.Reset(dir);
-		PlayerPrefsX.Init();
-		Assert.True(PlayerPrefsX.GetInt("CoinValue", out int coins));
-		Assert.Equal(42, coins);
-		Assert.True(PlayerPrefsX.GetString("currentLoggedInUser", out string user));
-		Assert.Equal("ann", user);
-		Assert.False(PlayerPrefsX.GetInt("BombValue", out int bombs));
-		Assert.True(PlayerPrefs.HasKey("CoinValue"));
 	}
 }

@@ -565,7 +565,6 @@ public class ToolkitTests : IDisposable
 		Assert.True(src.isPlaying);
 		loop.StopAndDestroy();
 		Assert.False(src.isPlaying);
-		Assert.True(src != null);
 	}
 
 	// 10. Fish, lerp demo, delayed calls

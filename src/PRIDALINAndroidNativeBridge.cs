@@ -167,8 +167,8 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 	{
 		if (AdMobInitError())
 			return;
-		if (adRectPlgnin == null)
-			adRectPlgnin = AndroidAdMobController.instance.CreateAdBanner(TextAnchor.MiddleCenter,GADBannerSize.MEDIUM_RECTANGLE);
+		if (PRIDALINAdManager.isAdRemoved)
+			return;
 		adRectPlgnin.Show();
 		adBannerPlgnin.Hide();
 	}
@@ -186,7 +186,7 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 		if (AdMobInitError())
 			return;
 		adRectPlgnin.Hide();
-		if (showBannerAds)
+		if (showBannerAds && !PRIDALINAdManager.isAdRemoved)
 			adBannerPlgnin.Show();
 	}
 
@@ -216,6 +216,7 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 		adBannerPlgnin = AndroidAdMobController.instance.
 			CreateAdBanner(adbannerAlignment==ADBannerAlignment.BOTTOM?TextAnchor.LowerCenter:TextAnchor.UpperCenter,GADBannerSize.SMART_BANNER);
 		adBannerPlgnin.ShowOnLoad = true;
+		adRectPlgnin = AndroidAdMobController.instance.CreateAdBanner(TextAnchor.MiddleCenter,GADBannerSize.MEDIUM_RECTANGLE);
 
 		AndroidAdMobController.instance.addEventListener("on_interstitial_ad_loaded",OnInterstisialsLoaded);
 		AndroidAdMobController.instance.addEventListener("on_interstitial_ad_opened",OnInterstisialsOpen);

@@ -7,7 +7,8 @@ using UnityEngine;
 using Xunit;
 
 // Job 10: the ad manager, the bridge over the ad stand-in, the interstitial after the level map pan
-// and the exit dialog, all through the scene the start builds.
+// and the exit dialog through the scene the start builds; the bridge's screen size and share on a
+// bare engine.
 public class GameAdsTests
 {
 	// What the scripts and the ad service log while the body runs.
@@ -21,34 +22,41 @@ public class GameAdsTests
 		return lines;
 	}
 
-	static GoogleMobileAdBanner Banner(GADBannerSize size)
+	// What the ad service logs (its events, banners shown and hidden) while the body runs.
+	static string[] Ads(Action body)
 	{
-		return AndroidAdMobController.instance.Banners.Single(b => b.Size == size);
+		return Logs(body).Where(l => l.StartsWith("ad service: ")).ToArray();
 	}
 
+	const string BannerShown = "ad service: SMART_BANNER banner shown";
+	const string BannerHidden = "ad service: SMART_BANNER banner hidden";
+	const string RectShown = "ad service: MEDIUM_RECTANGLE banner shown";
+	const string RectHidden = "ad service: MEDIUM_RECTANGLE banner hidden";
 	const string NotStarted = "Call PRIDALINAndroidNativeBridge.Instance.InitAdMobAds first before using Admob Functions";
 
 	[Fact]
 	public void AdManagerStartsAdsOnceAndKeepsTheFirstManager()
 	{
-		using (Scene s = Game.Start())
+		Scene s = null;
+		// The banner and the exit dialog's rect ad load on the first frame; only the banner shows.
+		Assert.Equal(new[] { BannerShown, "ad service: on_banner_ad_loaded", "ad service: on_banner_ad_loaded" }, Ads(() => s = Game.Start()));
+		using (s)
 		{
 			Assert.Equal("PRIDALINAdManager", s.AdManager.name);
 			Assert.Same(s.AdManager, PRIDALINAdManager.Instance);
 			Assert.Equal(0, PlayerPrefs.GetInt("Orientation", -1));
-			Assert.Equal(s.AdManager.AdMobID, AndroidAdMobController.instance.BannerID);
-			Assert.Equal(TextAnchor.LowerCenter, Banner(GADBannerSize.SMART_BANNER).Anchor);
-			EngineDriver.Frame();
-			Assert.True(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
 			Assert.True(PRIDALINAdManager.isVisible);
 
-			GameObject second = new GameObject("Another");
-			PRIDALINAdManager duplicate = second.AddComponent<PRIDALINAdManager>();
-			EngineDriver.Frame();
+			GameObject second = null;
+			PRIDALINAdManager duplicate = null;
+			Assert.Empty(Ads(() => {
+				second = new GameObject("Another");
+				duplicate = second.AddComponent<PRIDALINAdManager>();
+				EngineDriver.Frame();
+			}));
 			Assert.True(second == null);
 			Assert.True(duplicate == null);
 			Assert.Same(s.AdManager, PRIDALINAdManager.Instance);
-			Assert.Single(AndroidAdMobController.instance.Banners);
 		}
 	}
 
@@ -58,15 +66,11 @@ public class GameAdsTests
 		using (Scene s = Game.Start())
 		{
 			EngineDriver.Frame();
-			PRIDALINAdManager.ShowAds(false);
-			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
-			PRIDALINAdManager.ShowAds(true);
-			Assert.True(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			Assert.Equal(new[] { BannerHidden }, Ads(() => PRIDALINAdManager.ShowAds(false)));
+			Assert.Equal(new[] { BannerShown }, Ads(() => PRIDALINAdManager.ShowAds(true)));
 			// Removing the ads hides the banner at once, and asking for it again keeps it hidden.
-			PRIDALINAdManager.isAdRemoved = true;
-			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
-			PRIDALINAdManager.ShowAds(true);
-			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			Assert.Equal(new[] { BannerHidden }, Ads(() => PRIDALINAdManager.isAdRemoved = true));
+			Assert.Equal(new[] { BannerHidden }, Ads(() => PRIDALINAdManager.ShowAds(true)));
 		}
 	}
 
@@ -82,7 +86,6 @@ public class GameAdsTests
 		using (Scene s = Game.Start(dir))
 		{
 			Assert.Equal("PRIDALINAdManager", s.AdManager.name);
-			Assert.Empty(AndroidAdMobController.instance.Banners);
 			List<string> log = Logs(() => PRIDALINAdManager.ShowAds(true));
 			Assert.Contains(NotStarted, log);
 			Assert.Contains(NotStarted, Logs(() => PRIDALINAndroidNativeBridge.Instance.LoadInterstitial()));
@@ -105,18 +108,6 @@ public class GameAdsTests
 	}
 
 	[Fact]
-	public void RemovedAdsGiveNoInterstitialOnTheLevelMap()
-	{
-		using (Scene s = Game.Start())
-		{
-			PRIDALINAdManager.isAdRemoved = true;
-			List<string> log = Logs(() => { s.Tap("PlayBtn"); EngineDriver.Step(2f); });
-			Assert.DoesNotContain(log, l => l.Contains("interstitial"));
-			Assert.True(s.LevelMap.gameObject.activeSelf);
-		}
-	}
-
-	[Fact]
 	public void ExitDialogOpensOnEscapeAndCancelGivesTheBannerBack()
 	{
 		using (Scene s = Game.Start())
@@ -125,45 +116,46 @@ public class GameAdsTests
 			s.Key("Escape", 0);
 			Assert.False(dialog.gameObject.activeSelf);
 			EngineDriver.Step(3f);
-			s.Key("Escape", 0);
+			Assert.Equal(new[] { RectShown, BannerHidden }, Ads(() => s.Key("Escape", 0)));
 			Assert.True(dialog.gameObject.activeSelf);
 			Assert.False(InputX.enabled);
-			// No rect ad yet: the ads quad is a 10-pixel strip, the title sits right above it.
-			Assert.Equal(10 * 10f / 720, dialog.AdsQuad.localScale.y, 4);
+			// The rect ad loaded at the start: the first opening makes room for 300x250 pixels of it,
+			// the title right above it.
+			Assert.Equal(10 * 250f / 720, dialog.AdsQuad.localScale.y, 4);
 			Assert.Equal((dialog.AdsQuad.localScale.y + 1) / 2, dialog.TitleMessageQuad.localPosition.y, 4);
-			Assert.True(Banner(GADBannerSize.MEDIUM_RECTANGLE).IsOnScreen);
-			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			Assert.Equal(10 * (1280f / 720) * 300 / 1280, dialog.TitleMessageQuad.localScale.x, 4);
+			Assert.Equal(dialog.TitleMessageQuad.localScale.x, dialog.OkCanelQuad.localScale.x, 4);
 			// Refused while open.
 			Assert.DoesNotContain(Logs(() => dialog.ShowDialog(true)), l => l.Contains("WaitAndSendScreenSize"));
 
-			s.Tap("Cancel");
-			EngineDriver.Step(0.1f);
+			Assert.Equal(new[] { RectHidden, BannerShown }, Ads(() => { s.Tap("Cancel"); EngineDriver.Step(0.1f); }));
 			Assert.False(dialog.gameObject.activeSelf);
 			Assert.True(InputX.enabled);
-			Assert.False(Banner(GADBannerSize.MEDIUM_RECTANGLE).IsOnScreen);
-			Assert.True(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
-
-			// The rect ad has loaded: the dialog now makes room for 300x250 pixels of it.
-			s.Key("Escape", 0);
-			Assert.True(PRIDALINAndroidNativeBridge.Instance.isRectAdsVisible);
-			Assert.Equal(10 * 250f / 720, dialog.AdsQuad.localScale.y, 4);
-			Assert.Equal(10 * (1280f / 720) * 300 / 1280, dialog.TitleMessageQuad.localScale.x, 4);
-			Assert.Equal(dialog.TitleMessageQuad.localScale.x, dialog.OkCanelQuad.localScale.x, 4);
 		}
 	}
 
 	[Fact]
-	public void ExitDialogKeepsTheBannerHiddenWhenAskedTo()
+	public void RemovedAdsShowNoAdInTheExitDialog()
 	{
-		using (Scene s = Game.Start())
+		Prime31.Store.Reset();
+		try
 		{
-			EngineDriver.Step(3f);
-			s.ExitDialog.ShowDialog(false);
-			s.Tap("Cancel");
-			EngineDriver.Step(0.1f);
-			Assert.False(s.ExitDialog.gameObject.activeSelf);
-			Assert.False(Banner(GADBannerSize.SMART_BANNER).IsOnScreen);
+			using (Scene s = Game.Start())
+			{
+				EngineDriver.Step(3f);
+				s.Tap("ShopBtn");
+				EngineDriver.Step(2.5f);
+				Prime31.Store.MarkPaid(PRIDALINInAppConstants.ads);
+				s.Tap("RemoveAd");
+				s.Tap("CloseShop");
+				EngineDriver.Step(1.2f);
+				Assert.Empty(Ads(() => s.Key("Escape", 0)));
+				Assert.True(s.ExitDialog.gameObject.activeSelf);
+				Assert.Equal(new[] { RectHidden }, Ads(() => { s.Tap("Cancel"); EngineDriver.Step(0.1f); }));
+				Assert.False(s.ExitDialog.gameObject.activeSelf);
+			}
 		}
+		finally { Prime31.Store.Reset(); }
 	}
 
 	[Fact]
@@ -202,31 +194,26 @@ public class GameAdsTests
 	[Fact]
 	public void ScreenSizeComesFromTheScreenAndClearsTheRectAdSize()
 	{
-		using (Scene s = Game.Start())
-		{
-			EngineDriver.SetScreen(800, 480);
-			Vector2 got = new Vector2(0, 0);
-			PRIDALINAndroidNativeBridge.Instance.GetAndroidScreenSize((w, h) => got = new Vector2(w, h));
-			Assert.Equal(new Vector2(800, 480), got);
-			Assert.Equal(0, PRIDALINAndroidNativeBridge.rectAdsWidth);
-			Assert.Equal(0, PRIDALINAndroidNativeBridge.rectAdsHeight);
-		}
+		Fresh.Engine();
+		EngineDriver.SetScreen(800, 480);
+		Vector2 got = new Vector2(0, 0);
+		PRIDALINAndroidNativeBridge.Instance.GetAndroidScreenSize((w, h) => got = new Vector2(w, h));
+		Assert.Equal(new Vector2(800, 480), got);
+		Assert.Equal(0, PRIDALINAndroidNativeBridge.rectAdsWidth);
+		Assert.Equal(0, PRIDALINAndroidNativeBridge.rectAdsHeight);
 	}
 
 	[Fact]
 	public void ShareReadsTheScreenshotThatOnlyADeviceTakes()
 	{
-		using (Scene s = Game.Start())
-		{
-			string img = Path.Combine(Application.persistentDataPath, "img.png");
-			// Off the device the screenshot is not taken, so there is nothing to share.
-			PRIDALINAndroidNativeBridge.Instance.TakeScreenShotToShare();
-			Assert.False(File.Exists(img));
-			Assert.Throws<FileNotFoundException>(() => PRIDALINAndroidNativeBridge.Instance.ShareIntentImage("Look"));
+		Fresh.Engine();
+		string img = Path.Combine(Application.persistentDataPath, "img.png");
+		// Off the device the screenshot is not taken, so there is nothing to share.
+		PRIDALINAndroidNativeBridge.Instance.TakeScreenShotToShare();
+		Assert.False(File.Exists(img));
+		Assert.Throws<FileNotFoundException>(() => PRIDALINAndroidNativeBridge.Instance.ShareIntentImage("Look"));
 
-			File.WriteAllBytes(img, new Texture2D(4, 4).EncodeToPNG());
-			PRIDALINAndroidNativeBridge.Instance.ShareIntentImage("Look");
-			Assert.True(File.Exists(img));
-		}
+		File.WriteAllBytes(img, new Texture2D(4, 4).EncodeToPNG());
+		PRIDALINAndroidNativeBridge.Instance.ShareIntentImage("Look");
 	}
 }

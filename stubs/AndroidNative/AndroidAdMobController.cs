@@ -25,31 +25,22 @@ public class AndroidAdMobController : MonoBehaviour
 		}
 	}
 
-	public string BannerID { get; private set; }
-	public string InterstitialID { get; private set; }
-	public readonly List<string> TestDevices = new List<string>();
-	public readonly List<GoogleMobileAdBanner> Banners = new List<GoogleMobileAdBanner>();
-	public bool IsInterstitialLoaded { get; private set; }
-	public bool IsInterstitialOnScreen { get; private set; }
+	bool interstitialLoaded;
 
 	readonly Dictionary<string, List<Action>> listeners = new Dictionary<string, List<Action>>();
 	List<Action> pending = new List<Action>();
 
 	public void Init(string bannerID, string interstitialID)
 	{
-		BannerID = bannerID;
-		InterstitialID = interstitialID;
 	}
 
 	public void AddTestDevice(string deviceId)
 	{
-		TestDevices.Add(deviceId);
 	}
 
 	public GoogleMobileAdBanner CreateAdBanner(TextAnchor anchor, GADBannerSize size)
 	{
-		GoogleMobileAdBanner banner = new GoogleMobileAdBanner(anchor, size);
-		Banners.Add(banner);
+		GoogleMobileAdBanner banner = new GoogleMobileAdBanner(size);
 		Later(() => {
 			banner.Loaded();
 			Raise("on_banner_ad_loaded");
@@ -67,7 +58,7 @@ public class AndroidAdMobController : MonoBehaviour
 	public void LoadInterstitialAd()
 	{
 		Later(() => {
-			IsInterstitialLoaded = true;
+			interstitialLoaded = true;
 			Raise("on_interstitial_ad_loaded");
 		});
 	}
@@ -75,19 +66,15 @@ public class AndroidAdMobController : MonoBehaviour
 	/// <summary>Shows a loaded interstitial: opened next frame, closed by the player the frame after.</summary>
 	public void ShowInterstitialAd()
 	{
-		if (!IsInterstitialLoaded)
+		if (!interstitialLoaded)
 		{
 			Debug.Log("ad service: no interstitial loaded to show");
 			return;
 		}
-		IsInterstitialLoaded = false;
+		interstitialLoaded = false;
 		Later(() => {
-			IsInterstitialOnScreen = true;
 			Raise("on_interstitial_ad_opened");
-			Later(() => {
-				IsInterstitialOnScreen = false;
-				Raise("on_interstitial_ad_closed");
-			});
+			Later(() => Raise("on_interstitial_ad_closed"));
 		});
 	}
 
@@ -114,37 +101,31 @@ public class AndroidAdMobController : MonoBehaviour
 
 public class GoogleMobileAdBanner
 {
-	internal GoogleMobileAdBanner(TextAnchor anchor, GADBannerSize size)
+	readonly GADBannerSize size;
+
+	internal GoogleMobileAdBanner(GADBannerSize size)
 	{
-		Anchor = anchor;
-		Size = size;
+		this.size = size;
 	}
 
-	bool visible;
-
-	public TextAnchor Anchor { get; private set; }
-	public GADBannerSize Size { get; private set; }
 	/// <summary>Shown as soon as it has loaded.</summary>
 	public bool ShowOnLoad { get; set; }
 	public bool IsLoaded { get; private set; }
-	public bool IsOnScreen { get { return IsLoaded && visible; } }
 
 	public void Show()
 	{
-		visible = true;
-		Debug.Log("ad service: " + Size + " banner shown");
+		Debug.Log("ad service: " + size + " banner shown");
 	}
 
 	public void Hide()
 	{
-		visible = false;
-		Debug.Log("ad service: " + Size + " banner hidden");
+		Debug.Log("ad service: " + size + " banner hidden");
 		ShowOnLoad = false;
 	}
 
 	internal void Loaded()
 	{
 		IsLoaded = true;
-		if (ShowOnLoad) visible = true;
+		if (ShowOnLoad) Show();
 	}
 }

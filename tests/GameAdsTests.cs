@@ -77,12 +77,8 @@ public class GameAdsTests
 	[Fact]
 	public void RemovedAdsAreNotStartedAndTheBridgeRefuses()
 	{
-		string dir;
-		using (Scene s = Game.Start())
-		{
-			dir = Application.persistentDataPath;
-			PRIDALINAdManager.isAdRemoved = true;
-		}
+		string dir = Fresh.Engine();
+		PRIDALINAdManager.isAdRemoved = true;
 		using (Scene s = Game.Start(dir))
 		{
 			Assert.Equal("PRIDALINAdManager", s.AdManager.name);

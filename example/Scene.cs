@@ -47,21 +47,25 @@ public partial class Scene : IDisposable
 	void SignInAccounts()
 	{
 		string[][] people = { new[] { "fb-pat", "Pat Player", "0,1,0" }, new[] { "fb-ann", "Ann Lee", "1,0,0" },
-			new[] { "fb-bob", "Bob Ray", "0,0,1" }, new[] { "fb-cy", "Cy Fox", "1,1,0" } };
-		int[][] scores = { new[] { 2, 700 }, new[] { 3, 900, 500 }, new[] { 5, 400, 300, 200, 100 }, new[] { 3, 600, 800 } };
+			new[] { "fb-bob", "Bob Ray", "0,0,1" }, new[] { "fb-cy", "Cy Fox", "1,1,0" }, new[] { "fb-new", "Nia New", "1,0,1" } };
+		int[][] scores = { new[] { 2, 700 }, new[] { 3, 900, 500 }, new[] { 5, 400, 300, 200, 100 }, new[] { 3, 600, 800 }, null };
 		for (int i = 0; i < people.Length; i++)
 		{
 			float[] c = people[i][2].Split(',').Select(float.Parse).ToArray();
 			Texture2D photo = new Texture2D(8, 8, TextureFormat.ARGB32, false);
 			for (int x = 0; x < 8; x++) for (int y = 0; y < 8; y++) photo.SetPixel(x, y, new Color(c[0], c[1], c[2], 1));
 			int[] s = new int[201];
-			Array.Copy(scores[i], 1, s, 0, scores[i].Length - 1);
-			s[200] = scores[i][0];
-			Server.AddAccount(people[i][0], people[i][1], photo.EncodeToPNG(), LeaderBoard.GameIndexID.ToString(), Newtonsoft.Json.JsonConvert.SerializeObject(new DummyFinalScore { s = s }));
+			if (scores[i] != null)
+			{
+				Array.Copy(scores[i], 1, s, 0, scores[i].Length - 1);
+				s[200] = scores[i][0];
+			}
+			Server.AddAccount(people[i][0], people[i][1], photo.EncodeToPNG(), LeaderBoard.GameIndexID.ToString(), scores[i] == null ? null : Newtonsoft.Json.JsonConvert.SerializeObject(new DummyFinalScore { s = s }));
 			FB.Host.AddUser(people[i][0], people[i][1], Server.BaseUrl + "photos/" + people[i][0] + ".png");
 		}
 		FB.Host.SetFriends("fb-pat", "fb-ann", "fb-bob", "fb-cy");
-		if (FB.Host.LoginUser == null) FB.Host.LoginUser = "fb-pat";
+		// SIGN_IN_AS names another account for the login dialog, e.g. "fb-new", whom the server has no score for.
+		if (FB.Host.LoginUser == null) FB.Host.LoginUser = Environment.GetEnvironmentVariable("SIGN_IN_AS") ?? "fb-pat";
 	}
 
 	public void Close()

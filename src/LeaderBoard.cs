@@ -169,7 +169,18 @@ public class LeaderBoard : MonoBehaviour {
 				if(forceScoreWrite)
 				{
 					// Stored in the form StarSystem reads back (per-level records), not the compact score list.
-					PRIDALIN.PlayerPrefsX.SetString("LevelStarsPlayerPref",Newtonsoft.Json.JsonConvert.SerializeObject(new DemoFinalStars{MainClass=System.Array.ConvertAll(StarSystem.Instance.DeserializeScore(selfScore).s,x=>new DemoAllStarConditions{BestScore=x})}));
+					int[] myScoresOnline= StarSystem.Instance.DeserializeScore(selfScore).s;
+					
+					DemoFinalStars onlineLevels= new DemoFinalStars();
+					onlineLevels.MainClass= new DemoAllStarConditions[myScoresOnline.Length];
+					
+					for(int j=0;j<myScoresOnline.Length;j++)
+					{
+						onlineLevels.MainClass[j]= new DemoAllStarConditions();
+						onlineLevels.MainClass[j].BestScore =myScoresOnline[j];
+					}
+					
+					PRIDALIN.PlayerPrefsX.SetString("LevelStarsPlayerPref",Newtonsoft.Json.JsonConvert.SerializeObject(onlineLevels));
 					PRIDALIN.PlayerPrefsX.Save();
 				}
 				else 
@@ -234,8 +245,9 @@ public class LeaderBoard : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Runs 2 s after the friend list loads. It copies the online scores over the local ones and
-	/// persists them.
+	/// Runs 2 s after the friend list loads. After another player it copies the online scores over
+	/// the local ones; for the same player it keeps the higher of each. It persists them. With no
+	/// online score it copies nothing.
 	/// </summary>
 	void CallFriendsData()
 	{
@@ -244,30 +256,41 @@ public class LeaderBoard : MonoBehaviour {
 		
 		string selfScore = PRIDALINMultiplayerSocialManager.Instance.Self.Score;
 		
-		DummyFinalScore selfScoreObject= StarSystem.Instance.DeserializeScore(selfScore);
-		
-		
-		int[] myScoresOnline= selfScoreObject.s;
-		
-		for(int j=0;j<myScoresOnline.Length-1;j++)
+		if(selfScore!=null)
 		{
+			DummyFinalScore selfScoreObject= StarSystem.Instance.DeserializeScore(selfScore);
 			
 			
-			// This replaces local best scores outright; it does not keep the higher value.
-			StarSystem.Instance.AllData.MainClass[j].BestScore =myScoresOnline[j];
+			int[] myScoresOnline= selfScoreObject.s;
+			
+			for(int j=0;j<myScoresOnline.Length-1;j++)
+			{
+				
+				
+				// After another player the online best scores replace the local ones; the same
+				// player keeps the higher of the two, as SyncMyScore does.
+				if(forceScoreWrite || myScoresOnline[j]>StarSystem.Instance.AllData.MainClass[j].BestScore)
+				{
+					StarSystem.Instance.AllData.MainClass[j].BestScore =myScoresOnline[j];
+				}
+			}
+			
+			LevelScreenScript.LevelNo =myScoresOnline[myScoresOnline.Length-1];
+			
+			if(!forceScoreWrite && LevelScreenScript.LevelCompleteInt>LevelScreenScript.LevelNo)
+			{
+				LevelScreenScript.LevelNo =LevelScreenScript.LevelCompleteInt;
+			}
+			
+			PlayerPrefsX.SetInt("levelcompleted",LevelScreenScript.LevelNo);
+			
+			// The full level data is stored as JSON under the same key that SyncMyScore writes.
+			string jsonlevelScore =Newtonsoft.Json.JsonConvert.SerializeObject(StarSystem.Instance.AllData);
+			
+			PlayerPrefsX.SetString("LevelStarsPlayerPref",jsonlevelScore);
+			
+			PlayerPrefsX.Save();
 		}
-		
-		LevelScreenScript.LevelNo =myScoresOnline[myScoresOnline.Length-1];
-		
-		
-		PlayerPrefsX.SetInt("levelcompleted",LevelScreenScript.LevelNo);
-		
-		// The full level data is stored as JSON under the same key that SyncMyScore writes.
-		string jsonlevelScore =Newtonsoft.Json.JsonConvert.SerializeObject(StarSystem.Instance.AllData);
-		
-		PlayerPrefsX.SetString("LevelStarsPlayerPref",jsonlevelScore);
-		
-		PlayerPrefsX.Save();
 		
 		
 		if(ScoreCounter.instance)

@@ -835,6 +835,12 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 	void Start () {
 		FB.Init(
 			delegate(){
+				if(onFBInitComplete != null)
+				{
+					Debug.Log("FB Login After Init Callback - Admin Changes : " + FB.IsLoggedIn);
+					onFBInitComplete();
+				}
+
 				if(FB.IsLoggedIn)
 				{
 					UserID = FB.UserId;
@@ -852,12 +858,6 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 					{
 						onLoginSuccessfully();
 					}	
-				}
-
-				if(onFBInitComplete != null)
-				{
-					Debug.Log("FB Login After Init Callback - Admin Changes : " + FB.IsLoggedIn);
-					onFBInitComplete();
 				}
 			}
 			,

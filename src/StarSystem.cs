@@ -40,7 +40,7 @@ public class DemoFinalStars{
 
 	
     	//number of levels to balance
-	tempList.Add(LevelScreenScript.LevelNo);
+	tempList.Add(LevelScreenScript.LevelCompleteInt);
 
         returner.s = tempList.ToArray();
         tempList.Clear();

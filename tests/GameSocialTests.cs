@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 // The leaderboard and share jobs through the scene: the player "fb-pat" (online: level 1 best 700,
-// level number 2) and friends Ann (level 3, 900 on level 1), Bob (level 5, 400) and Cy (level 3, 600),
-// as Scene.Load sets them on the sign-in and game-server stand-ins.
+// level number 2), friends Ann (level 3, 900 on level 1), Bob (level 5, 400) and Cy (level 3, 600), and
+// "fb-new" (no score online), as Scene.Load sets them on the sign-in and game-server stand-ins.
 public class GameSocialTests : IDisposable
 {
 	Scene s;
@@ -117,6 +117,57 @@ public class GameSocialTests : IDisposable
 		Assert.Equal(201, online.Length);
 		Assert.Equal(new[] { 950, 0, 0, 50 }, online.Take(4));
 		Assert.Equal(2, online[200]);
+	}
+
+	[Fact]
+	public void SamePlayersHigherLocalScoresAndProgressSurviveTheLogin()
+	{
+		PlayerPrefsX.SetString("currentLoggedInUser", "fb-pat");
+		PlayerPrefsX.SetInt("levelcompleted", 3);
+		for (int i = 0; i < 3; i++) s.Stars.AllData.MainClass[i].BestScore = new[] { 950, 650, 300 }[i];
+		Login();
+		Assert.Equal(new[] { 950, 650, 300 }, s.Stars.AllData.MainClass.Take(3).Select(c => c.BestScore));
+		Assert.Equal(3, PlayerPrefs.GetInt("levelcompleted"));
+		int[] online = s.Stars.DeserializeScore(OnlineScore("fb-pat")).s;
+		Assert.Equal(new[] { 950, 650, 300, 3 }, online.Take(3).Append(online[200]));
+	}
+
+	[Fact]
+	public void APlayerWithNoScoreOnlineSignsIn()
+	{
+		FB.Host.LoginUser = "fb-new";
+		Login();
+		Assert.True(s.Main.LogoutBtn.activeSelf);
+		Assert.Equal(new Color(1, 0, 1, 1), Pixel(s.Board.ProfilePic.GetComponent<Renderer>()));
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void ARelaunchAfterALoginStartsSignedIn()
+	{
+		Login();
+		string dir = Application.persistentDataPath;
+		s.Dispose();
+		FB.Host.Reset(); // a new process: the sign-in service's memory is gone
+		s = Game.Start(dir);
+		Wait(3);
+		Assert.True(s.Main.LogoutBtn.activeSelf);
+		Assert.Equal(new[] { 3, 5 }, Enumerable.Range(0, 200).Where(i => Marker(i).activeSelf));
+	}
+
+	[Fact]
+	public void ReplayingAnOldLevelUploadsTheProgress()
+	{
+		EngineDriver.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Login();
+		OpenLevel1();
+		s.Tap("PlayBtn");
+		Wait(4);
+		s.Score.LevelComplete = true; // won, as the pin's trigger then reports it
+		s.Score.LevelCompleted();
+		Wait(3);
+		Assert.True(s.Score.LevelCompletedObjs.activeSelf);
+		Assert.Equal(2, s.Stars.DeserializeScore(OnlineScore("fb-pat")).s[200]);
 	}
 
 	[Fact]

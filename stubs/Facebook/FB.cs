@@ -1,8 +1,10 @@
 // Stand-in for the Facebook Unity SDK (sign-in service); not the real SDK.
-// Users, friends and dialog outcomes live in memory and are set by the host through FB.Host.
+// Users, friends and dialog outcomes live in memory and are set by the host through FB.Host; the
+// signed-in user is kept in the engine's data folder until Logout, as the SDK keeps its session.
 // Every callback is delivered synchronously, inside the call that asks for it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -31,6 +33,7 @@ public class FBResult
 public static class FB
 {
 	static string currentUser;
+	static string SessionFile { get { return Path.Combine(UnityEngine.Application.persistentDataPath, "signed-in-user"); } }
 
 	public static bool IsLoggedIn { get { return currentUser != null; } }
 	public static string UserId { get { return currentUser ?? ""; } }
@@ -38,6 +41,7 @@ public static class FB
 
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
 	{
+		currentUser = File.Exists(SessionFile) ? File.ReadAllText(SessionFile) : null;
 		if (onInitComplete != null) onInitComplete();
 	}
 
@@ -53,7 +57,8 @@ public static class FB
 		else
 		{
 			currentUser = Host.LoginUser;
-			result = new FBResult(new JObject { ["user_id"] = currentUser, ["granted_scopes"] = scope }.ToString(Formatting.None), null);
+			File.WriteAllText(SessionFile, currentUser);
+			result = new FBResult("{}", null);
 		}
 		if (callback != null) callback(result);
 	}
@@ -61,6 +66,7 @@ public static class FB
 	public static void Logout()
 	{
 		currentUser = null;
+		File.Delete(SessionFile);
 	}
 
 	public static void API(string query, Facebook.HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
@@ -101,7 +107,7 @@ public static class FB
 
 	static FBResult Dialog(Func<JObject> post)
 	{
-		if (!IsLoggedIn) return Failure("An active access token must be used");
+		if (!IsLoggedIn) return Failure("Nobody is signed in");
 		if (Host.DialogOutcome == Host.Outcome.Cancel) return new FBResult("{\"cancelled\":true}", null);
 		if (Host.DialogOutcome == Host.Outcome.Error) return Failure("Dialog failed");
 		return new FBResult(post().ToString(Formatting.None), null);
@@ -114,7 +120,7 @@ public static class FB
 
 	static FBResult Graph(string query, Facebook.HttpMethod method, Dictionary<string, string> formData)
 	{
-		if (!IsLoggedIn) return Failure("An active access token must be used");
+		if (!IsLoggedIn) return Failure("Nobody is signed in");
 
 		string path = query, fields = null;
 		int q = query.IndexOf('?');
@@ -125,28 +131,27 @@ public static class FB
 				if (pair.StartsWith("fields=")) fields = Uri.UnescapeDataString(pair.Substring(7));
 		}
 		string[] parts = path.Trim('/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-		if (parts.Length == 0) return Failure("Unsupported request: " + query);
+		if (parts.Length == 0) return Failure("This stand-in does not answer: " + query);
 		string node = parts[0] == "me" ? currentUser : parts[0];
 		string edge = parts.Length > 1 ? parts[1] : null;
 
 		if (method == Facebook.HttpMethod.GET && edge == "friends")
 		{
-			string[] friends = Host.FriendsOf(node).ToArray();
-			var cursors = new JObject { ["before"] = friends.FirstOrDefault() ?? "", ["after"] = friends.LastOrDefault() ?? "" };
+			// One page: "paging" holds no "next".
 			return new FBResult(new JObject {
-				["data"] = new JArray(friends.Select(f => new JObject { ["id"] = f })),
-				["paging"] = new JObject { ["cursors"] = cursors } }.ToString(Formatting.None), null);
+				["data"] = new JArray(Host.FriendsOf(node).Select(f => new JObject { ["id"] = f })),
+				["paging"] = new JObject() }.ToString(Formatting.None), null);
 		}
 		if (method == Facebook.HttpMethod.GET && edge == null)
 		{
 			Host.User user;
-			if (!Host.users.TryGetValue(node, out user)) return Failure("Unsupported get request: " + node);
+			if (!Host.users.TryGetValue(node, out user)) return Failure("No such user: " + node);
 			var answer = new JObject { ["id"] = user.Id };
 			foreach (string field in (fields ?? "name").Split(','))
 			{
 				if (field == "name") answer["name"] = user.Name;
 				else if (field == "picture")
-					answer["picture"] = new JObject { ["data"] = new JObject { ["url"] = user.PictureUrl, ["is_silhouette"] = user.PictureUrl == null } };
+					answer["picture"] = new JObject { ["data"] = new JObject { ["url"] = user.PictureUrl } };
 			}
 			return new FBResult(answer.ToString(Formatting.None), null);
 		}
@@ -164,7 +169,7 @@ public static class FB
 			Host.Posts.Add(story.ToString(Formatting.None));
 			return new FBResult(new JObject { ["id"] = id }.ToString(Formatting.None), null);
 		}
-		return Failure("Unsupported request: " + method + " " + query);
+		return Failure("This stand-in does not answer: " + method + " " + query);
 	}
 
 	/// <summary>The host's side of the sign-in service: accounts, friends and what the dialogs answer.</summary>

@@ -337,11 +337,14 @@ public partial class Scene : IDisposable
 		Score.BGLoaderScript = Loader;
 		Score.main_ui_cam = PlayCamera;
 
-		// Water tank: floor and walls stop the rings, and the pipes push them.
+		// Water tank: floor, walls and front and back glass keep the rings in the play plane, and the pipes push them.
 		GameObject floor = Obj("Floor", area, new Vector3(0, -4.5f, 0));
 		floor.AddComponent<BoxCollider>().size = new Vector3(12, 0.6f, 4);
 		foreach (int side in new[] { -1, 1 })
+		{
 			Obj("Wall" + side, area, new Vector3(side * 4.2f, 0, 0)).AddComponent<BoxCollider>().size = new Vector3(0.4f, 12, 4);
+			Obj("Glass" + side, area, new Vector3(0, 0, side * 0.4f)).AddComponent<BoxCollider>().size = new Vector3(12, 12, 0.2f);
+		}
 		Obj("Ceiling", area, new Vector3(0, 4.6f, 0)).AddComponent<BoxCollider>().size = new Vector3(12, 0.4f, 4);
 		// The pipes answer touches on layer 11 (ScoreCounter.Update), not ProcessInput.
 		foreach (string pipe in new[] { "butt$1", "butt$2" })
@@ -452,7 +455,7 @@ public partial class Scene : IDisposable
 		Score.PlayAreaMat = Many(3, i => Mat(kinds[i]));
 		Score.PowersValue = new int[3];
 		Score.RingInsidePin = new int[3];
-		Score.AddBoosterPopUp = Obj("AddBoosterPopUp", ui, new Vector3(-16.5f, 0, -3)).transform;
+		Score.AddBoosterPopUp = Obj("AddBoosterPopUp", ui, new Vector3(-16.5f, 10, -3)).transform;
 		Score.BoosterValueTxt = Text("BoosterValueTxt", Score.AddBoosterPopUp, new Vector3(0, 3, 0));
 		for (int i = 0; i < 3; i++) Button("Add" + kinds[i] + "Btn", Score.AddBoosterPopUp, new Vector3(-2 + 2 * i, -3.5f, 0), 0.8f);
 		Button("CloseBtnAddBooster", Score.AddBoosterPopUp, new Vector3(4, -3.5f, 0), 0.6f);

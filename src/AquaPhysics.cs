@@ -193,7 +193,7 @@ public class AquaPhysics : MonoBehaviour {
 
 				if (Rigidbodyforthis.CompareTag ("BlackRing")) {
 					// A black ring landing on a pin lowers the count by one. Its exit raises the
-					// count again but does not refresh the text.
+					// count again and refreshes the text.
 					ScoreCounter.RingsInsideCounter--;
 					ScoreScript.RingsInsideCounterTxt.text = ScoreCounter.RingsInsideCounter + " / " + ScoreScript.BGLoaderScript.RingsInTheLevel[LevelScreenScript.LevelNo-1];
 					Animation2D.DoAnimate (ScoreScript.RingsInsideCounterTxt.transform, new Vector3 (-18.5f, 0, 0), Animation2D.AnimationMode.LocalPosition, false, 0.0f, ScoreScript.animCurve, 1, new Vector3 (1f,1f,1f));
@@ -264,6 +264,7 @@ public class AquaPhysics : MonoBehaviour {
 
 					if (Rigidbodyforthis.CompareTag ("BlackRing")) {
 						ScoreCounter.RingsInsideCounter++;
+						ScoreScript.RingsInsideCounterTxt.text = ScoreCounter.RingsInsideCounter + " / " + ScoreScript.BGLoaderScript.RingsInTheLevel[LevelScreenScript.LevelNo-1];
 					} else {
 
 

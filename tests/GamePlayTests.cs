@@ -323,6 +323,29 @@ public class GamePlayTests
 	}
 
 	[Fact]
+	public void RingsStayInTheTankAfterABombAndTheLevelIsWon()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		EngineDriver.Reset(dir);
+		PlayerPrefs.SetInt("BombValue", 1);
+		PlayerPrefs.Save();
+		using (Scene s = Play(12, dir))
+		{
+			s.Tap("BombBtn");
+			for (int i = 0; i < 15; i++) { s.Tap(i % 2 == 0 ? "butt$1" : "butt$2"); Wait(0.1f); } // the pipes too
+			Wait(3);
+			GameObject[] rings = ActiveRings(s);
+			foreach (GameObject r in rings)
+			{
+				Assert.InRange(r.transform.position.y, -4.2f, 4.4f); // under the ceiling
+				Assert.InRange(r.transform.position.z, -0.45f, 0.55f); // in the plane of the pins' triggers
+			}
+			Drop(s.Loader.Pin[0], rings);
+			Assert.True(s.Score.LevelComplete);
+		}
+	}
+
+	[Fact]
 	public void FishLevelSwitchesOnMovingFishes()
 	{
 		using (Scene s = OpenLevel(1))

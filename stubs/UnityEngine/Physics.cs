@@ -86,13 +86,32 @@ namespace UnityEngine
 		static readonly Dictionary<long, KeyValuePair<Collider, Collider>> pairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
 
 		// One fixed step: move the bodies, push them out of solid colliders, then trigger enter/exit.
+		// A body moves in steps no longer than half the thinnest solid collider, so none passes through one.
 		internal static void Step(float dt)
 		{
 			List<Collider> live = new List<Collider>();
 			foreach (Object o in Runtime.FindActive(typeof(Collider))) if (((Collider)o).Live) live.Add((Collider)o);
 			List<Object> bodies = new List<Object>(Runtime.FindActive(typeof(Rigidbody)));
 			foreach (Object o in bodies) ((Rigidbody)o).Integrate(dt);
-			foreach (Object o in bodies) if (!((Rigidbody)o).isKinematic) PushOut((Rigidbody)o, live);
+			float thin = float.MaxValue;
+			foreach (Collider c in live)
+			{
+				Vector3 s = c.bounds.size;
+				float least = System.Math.Min(s.x, System.Math.Min(s.y, s.z));
+				// a flat box overlaps nothing
+				if (!c.isTrigger && least > 0f) thin = System.Math.Min(thin, least);
+			}
+			foreach (Object o in bodies)
+			{
+				Rigidbody rb = (Rigidbody)o;
+				if (rb.isKinematic) continue;
+				int n = 1 + (int)(rb.velocity.magnitude * dt / (thin * 0.5f));
+				for (int i = 0; i < n; i++)
+				{
+					rb.transform.position += rb.velocity * (dt / n);
+					PushOut(rb, live);
+				}
+			}
 			Triggers(live);
 		}
 
@@ -111,10 +130,10 @@ namespace UnityEngine
 					{
 						float up = Shapes.At(b.max, i) - Shapes.At(a.min, i), down = Shapes.At(a.max, i) - Shapes.At(b.min, i);
 						float d = Mathf.Min(up, down);
-						if (d < best) { best = d; axis = i; sign = up < down ? 1f : -1f; }
+						if (d < best) { best = d; axis = i; sign = up < down || (up == down && mine.GetInstanceID() < other.GetInstanceID()) ? 1f : -1f; }
 					}
 					if (best <= 0f) continue;
-					// two moving bodies share the correction and stop only their closing speed
+					// two moving bodies share the correction and stop only their closing speed; bodies at one point part both ways
 					Rigidbody them = other.attachedRigidbody;
 					bool moving = them != null && !them.isKinematic;
 					rb.transform.position += Shapes.Axis(axis, best * sign * (moving ? 0.5f : 1f));

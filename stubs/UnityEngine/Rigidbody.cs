@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): a plain Rigidbody (forces, drag, gravity, kinematic) moved each fixed step, not the real engine.
+// Stand-in for the Unity engine (UnityEngine): a plain Rigidbody (forces, drag, gravity, kinematic) whose speed and turn change each fixed step (Physics moves it), not the real engine.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
@@ -33,7 +33,6 @@ namespace UnityEngine
 			v += Physics.gravity * dt;
 			v *= Mathf.Max(0f, 1f - drag * dt);
 			velocity = v;
-			transform.position += v * dt;
 
 			Vector3 w = angularVelocity + Vector3.Scale(tq, InverseInertia());
 			w *= Mathf.Max(0f, 1f - angularDrag * dt);

@@ -126,6 +126,7 @@ namespace UnityEngine
 					Bounds a = mine.bounds, b = other.bounds;
 					if (!Shapes.Overlap(a, b)) continue;
 					int axis = -1; float best = float.MaxValue, sign = 0f;
+					// bodies at one point part in opposite directions: the lower id goes up the axis
 					for (int i = 0; i < 3; i++)
 					{
 						float up = Shapes.At(b.max, i) - Shapes.At(a.min, i), down = Shapes.At(a.max, i) - Shapes.At(b.min, i);
@@ -133,7 +134,7 @@ namespace UnityEngine
 						if (d < best) { best = d; axis = i; sign = up < down || (up == down && mine.GetInstanceID() < other.GetInstanceID()) ? 1f : -1f; }
 					}
 					if (best <= 0f) continue;
-					// two moving bodies share the correction and stop only their closing speed; bodies at one point part both ways
+					// two moving bodies share the correction and stop only their closing speed
 					Rigidbody them = other.attachedRigidbody;
 					bool moving = them != null && !them.isKinematic;
 					rb.transform.position += Shapes.Axis(axis, best * sign * (moving ? 0.5f : 1f));

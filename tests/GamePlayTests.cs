@@ -13,7 +13,7 @@ public class GamePlayTests
 	// From the start to the level popup of a level the map unlocks (saved progress picks the level).
 	static Scene OpenLevel(int level, string dir = null)
 	{
-		dir = dir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		dir = dir ?? Fresh.Dir();
 		if (level > 1)
 		{
 			EngineDriver.Reset(dir);
@@ -81,7 +81,7 @@ public class GamePlayTests
 	[Fact]
 	public void PlayAndWinLevelOneSavesStarsAndProgress()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		string dir = Fresh.Dir();
 		int stars;
 		using (Scene s = Play(1, dir))
 		{
@@ -266,8 +266,7 @@ public class GamePlayTests
 	[Fact]
 	public void BoostersAreBoughtWithCoinsAndUsed()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		EngineDriver.Reset(dir);
+		string dir = Fresh.Engine();
 		PlayerPrefs.SetInt("CoinValue", 13);
 		PlayerPrefs.Save();
 		using (Scene s = OpenLevel(11, dir))
@@ -325,8 +324,7 @@ public class GamePlayTests
 	[Fact]
 	public void RingsStayInTheTankAfterABombAndTheLevelIsWon()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-		EngineDriver.Reset(dir);
+		string dir = Fresh.Engine();
 		PlayerPrefs.SetInt("BombValue", 1);
 		PlayerPrefs.Save();
 		using (Scene s = Play(12, dir))
@@ -367,7 +365,7 @@ public class GamePlayTests
 	[Fact]
 	public void LevelTenBonusIsPaidOnce()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		string dir = Fresh.Dir();
 		for (int run = 0; run < 2; run++)
 			using (Scene s = Play(10, dir))
 			{

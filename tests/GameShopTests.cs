@@ -8,11 +8,6 @@ using Xunit;
 // Daily wheel, coin shop and sound, each through the scene the start builds.
 public class GameShopTests
 {
-	static string NewDir()
-	{
-		return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-	}
-
 	static int Pref(string key)
 	{
 		return PlayerPrefs.GetInt(key, -1);
@@ -124,7 +119,7 @@ public class GameShopTests
 	[Fact]
 	public void SecondSpinOnTheSameDayIsRefusedAndANewDaySpinsAgain()
 	{
-		string dir = NewDir();
+		string dir = Fresh.Dir();
 		using (Scene s = Game.Start(dir))
 		{
 			OpenWheel(s);
@@ -164,7 +159,7 @@ public class GameShopTests
 	[Fact]
 	public void ShopLaysOutItsPanelsShowsSavedCoinsAndEscapeClosesIt()
 	{
-		string dir = NewDir();
+		string dir = Fresh.Dir();
 		using (Scene s = Game.Start(dir))
 		{
 			PlayerPrefsX.SetInt("CoinValue", 40);
@@ -231,8 +226,7 @@ public class GameShopTests
 	public void PaidCoinPackRaisesCoinsAndCloseReloadsEveryCoinText()
 	{
 		Prime31.Store.Reset();
-		string dir = NewDir();
-		EngineDriver.Reset(dir);
+		string dir = Fresh.Engine();
 		PlayerPrefs.SetInt("CoinValue", 7);
 		PlayerPrefs.Save();
 		using (Scene s = Game.Start(dir))
@@ -260,11 +254,10 @@ public class GameShopTests
 	public void PaidAdRemovalIsKeptAndTheShopShowsItPurchased()
 	{
 		Prime31.Store.Reset();
-		string dir = NewDir();
+		string dir = Fresh.Engine();
 		try
 		{
 			// Bought on an earlier run.
-			EngineDriver.Reset(dir);
 			Prime31.Store.MarkPaid(PRIDALINInAppConstants.ads);
 			PRIDALINInAppManager.Instance.PurchaseProduct(PRIDALINInAppConstants.ads, 1);
 			Assert.Equal(999, Pref("RemoveAd"));
@@ -294,8 +287,7 @@ public class GameShopTests
 	[Fact]
 	public void SoundButtonTogglesAndTheNextStartReadsItBack()
 	{
-		string dir = NewDir();
-		EngineDriver.Reset(dir);
+		string dir = Fresh.Engine();
 		PlayerPrefs.SetInt("sound_save", 0);
 		PlayerPrefs.Save();
 		using (Scene s = Game.Start(dir))

@@ -9,13 +9,10 @@ using Xunit;
 // Issue "The start": the saved state applied at start, the level map, and starting a level.
 public class GameStartTests
 {
-	static string NewDir() { return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")); }
-
 	// What a player left behind, saved on a fresh engine: muted sound, coins, three levels done.
 	static string SavedGame()
 	{
-		string dir = NewDir();
-		EngineDriver.Reset(dir);
+		string dir = Fresh.Engine();
 		DemoFinalStars saved = new DemoFinalStars { MainClass = Enumerable.Range(0, 200).Select(i => new DemoAllStarConditions()).ToArray() };
 		for (int i = 0; i < 3; i++) { saved.MainClass[i].BestScore = 150; saved.MainClass[i].BestStars = 3; }
 		PlayerPrefs.SetInt("sound_save", 1);

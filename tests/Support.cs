@@ -9,9 +9,15 @@ using Xunit;
 // Each test starts the engine stand-in afresh in its own data folder.
 public static class Fresh
 {
+	// A new data folder of the engine's, under the temp folder.
+	public static string Dir()
+	{
+		return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+	}
+
 	public static string Engine()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		string dir = Dir();
 		EngineDriver.RandomSeed = 7;
 		EngineDriver.Reset(dir);
 		PRIDALIN.InputX.enabled = true; // the game's input gate as a fresh start has it
@@ -26,7 +32,7 @@ public static class Game
 	{
 		EngineDriver.RandomSeed = 7;
 		ResetStatics();
-		return Scene.Load(dir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+		return Scene.Load(dir ?? Fresh.Dir());
 	}
 
 	// The game's static state as a new process has it: tests start several scenes in one process.

@@ -97,9 +97,9 @@ namespace UnityEngine
 			foreach (Collider c in live)
 			{
 				Vector3 s = c.bounds.size;
-				float least = System.Math.Min(s.x, System.Math.Min(s.y, s.z));
+				float least = Mathf.Min(s.x, Mathf.Min(s.y, s.z));
 				// a flat box overlaps nothing
-				if (!c.isTrigger && least > 0f) thin = System.Math.Min(thin, least);
+				if (!c.isTrigger && least > 0f) thin = Mathf.Min(thin, least);
 			}
 			foreach (Object o in bodies)
 			{

@@ -1103,7 +1103,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 						
 						if(result == "true")
 						{
-							ChangePasswordWithoutLogin(email,newpassword,onResetAndChangePasswordDone);
+							ChangePasswordWithoutLogin(email,newpassword,verificationCode,onResetAndChangePasswordDone);
 						}else{
 							onResetAndChangePasswordDone("Invalid token.",false);
 						}
@@ -1125,13 +1125,14 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 		}
 	}
 	
-	void ChangePasswordWithoutLogin(string email,string password,OnResetAndChangePasswordDone onResetAndChangePasswordDone)
+	void ChangePasswordWithoutLogin(string email,string password,string verificationCode,OnResetAndChangePasswordDone onResetAndChangePasswordDone)
 	{
 		PRIDALINRequestBuilder request = new PRIDALINRequestBuilder(PRIDALINRequestBuilder.Format.XML,"ChangePassword");
 		request.AddData("UserName",null);
 		request.AddData("Email",email);
 		request.AddData("OldPassword",null);
 		request.AddData("NewPassword",password);
+		request.AddData("Token",verificationCode);
 		
 		PRIDALINHttpClient client = new PRIDALINHttpClient(WebServiceURL);
 		client.SendData(request.EncodeToBytes());

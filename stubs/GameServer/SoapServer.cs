@@ -35,7 +35,6 @@ namespace GameServer
 		readonly Dictionary<string, List<string>> friends = new Dictionary<string, List<string>>();
 		readonly List<Group> groups = new List<Group>();
 		readonly Dictionary<string, string> recoveryTokens = new Dictionary<string, string>();
-		readonly HashSet<string> verifiedEmails = new HashSet<string>();
 		readonly Random random = new Random();
 		readonly Dictionary<string, Func<Func<string, string>, string>> methods;
 		int lastGroupId;
@@ -57,11 +56,7 @@ namespace GameServer
 					Account a = Find(p("UserName"));
 					return (a != null && a.Password == p("AuthKey")) ? "true" : "false"; } },
 				{ "ForgotPassword", ForgotPassword },
-				{ "VerifyPasswordRecoveryToken", p => {
-					string token;
-					if (!recoveryTokens.TryGetValue(p("Email"), out token) || token != p("Token")) return "false";
-					verifiedEmails.Add(p("Email"));
-					return "true"; } },
+				{ "VerifyPasswordRecoveryToken", p => RecoveryTokenMatches(p("Email"), p("Token")) ? "true" : "false" },
 				{ "ChangePassword", ChangePassword },
 				{ "SetScoreByGameIDAndUserName", p => {
 					scores[p("GameID") + "\n" + p("UserName")] = p("Score");
@@ -291,7 +286,6 @@ namespace GameServer
 			string email = p("Email");
 			if (email == "" || !accounts.Values.Any(a => a.Email == email)) return "false";
 			recoveryTokens[email] = random.Next(100000, 1000000).ToString();
-			verifiedEmails.Remove(email);
 			return "true";
 		}
 
@@ -306,15 +300,21 @@ namespace GameServer
 			}
 			else
 			{
-				// Reset: the email's recovery token must have been verified.
+				// Reset: the request carries the email's recovery token.
 				string email = p("Email");
 				a = accounts.Values.FirstOrDefault(x => email != "" && x.Email == email);
-				if (a == null || !verifiedEmails.Remove(email)) return "false";
+				if (a == null || !RecoveryTokenMatches(email, p("Token"))) return "false";
 				recoveryTokens.Remove(email);
 			}
 			if (p("NewPassword") == "") return "false";
 			a.Password = p("NewPassword");
 			return "true";
+		}
+
+		bool RecoveryTokenMatches(string email, string token)
+		{
+			string sent;
+			return recoveryTokens.TryGetValue(email, out sent) && sent == token;
 		}
 
 		Account Find(string userName)

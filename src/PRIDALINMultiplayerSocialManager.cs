@@ -1099,7 +1099,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 				if(success)
 				{
 					try{
-						string result = PRIDALINRequestBuilder.GetXMLResult(www.text,"VerifyPasswordRecoveryTokenResponse");
+						string result = PRIDALINRequestBuilder.GetXMLResult(www.text,"VerifyPasswordRecoveryTokenResult");
 						
 						if(result == "true")
 						{

@@ -24,7 +24,7 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 	private static string _TestAdID;
 	public static string TestAdID {get{ return _TestAdID;}}
 	private static bool testIDFetched = false;
-	private static bool testAdsProcess = false;
+	private static volatile bool testAdsProcess = false;
 	private static bool lastInputXEnabled = true;
 	public static float ScreenDensity = 1;
 
@@ -41,10 +41,14 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 		testAdsProcess = false;
 		currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
 		{
-			deviceIDBridge.CallStatic(methodName, args);
-			_TestAdID = deviceIDBridge.GetStatic<string> ("theDeviceID");
-			Debug.Log ("--------------- GetDeviceIdForAds Sucess From Unity " + _TestAdID + "------------------");
-			testAdsProcess = true;
+			try{
+				deviceIDBridge.CallStatic(methodName, args);
+				_TestAdID = deviceIDBridge.GetStatic<string> ("theDeviceID");
+				Debug.Log ("--------------- GetDeviceIdForAds Sucess From Unity " + _TestAdID + "------------------");
+			}
+			finally{
+				testAdsProcess = true;
+			}
 		}));
 		while (!testAdsProcess) { }
 	}
@@ -92,6 +96,8 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 	}
 
 	private void StartCall(){
+		if(Application.platform == RuntimePlatform.Android)
+			androidClass = new AndroidJavaClass("com.androidnative.AN_Bridge");
 	}
 
 	private static bool notificationShown = false;
@@ -215,7 +221,7 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 		AndroidAdMobController.instance.AddTestDevice(PRIDALINAndroidNativeBridge.TestAdID);
 		adBannerPlgnin = AndroidAdMobController.instance.
 			CreateAdBanner(adbannerAlignment==ADBannerAlignment.BOTTOM?TextAnchor.LowerCenter:TextAnchor.UpperCenter,GADBannerSize.SMART_BANNER);
-		adBannerPlgnin.ShowOnLoad = true;
+		adBannerPlgnin.ShowOnLoad = showBannerAdOnLoad;
 		adRectPlgnin = AndroidAdMobController.instance.CreateAdBanner(TextAnchor.MiddleCenter,GADBannerSize.MEDIUM_RECTANGLE);
 
 		AndroidAdMobController.instance.addEventListener("on_interstitial_ad_loaded",OnInterstisialsLoaded);
@@ -252,7 +258,6 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 
 	private void OnInterstisialsLoaded()
 	{
-		AndroidAdMobController.instance.ShowInterstitialAd ();
 		IsInterstisialsAdReady = true;
 		OnInterstitialAdLoaded ();
 	}
@@ -346,7 +351,9 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 		// Message "READY" is sent from the java plugin once it is ready
 		if (message == "READY") {
 			string s = androidClass.CallStatic<int>("getMyInt").ToString();
-			GetComponent<GUIText>().text = "My Int: " + s;
+			GUIText label = GetComponent<GUIText>();
+			if (label != null)
+				label.text = "My Int: " + s;
 		}
 	}
 

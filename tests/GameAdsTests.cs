@@ -94,12 +94,12 @@ public class GameAdsTests
 		using (Scene s = Game.Start())
 		{
 			List<string> log = Logs(() => { s.Tap("PlayBtn"); EngineDriver.Step(0.5f); });
-			// Loaded on opening the map; the bridge's listener shows it as soon as it has loaded.
-			Assert.Equal(new[] { "ad service: on_interstitial_ad_loaded", "ad service: on_interstitial_ad_opened", "ad service: on_interstitial_ad_closed" },
-				log.Where(l => l.Contains("interstitial")).ToArray());
+			// Loaded on opening the map and kept until it is asked for.
+			Assert.Equal(new[] { "ad service: on_interstitial_ad_loaded" }, log.Where(l => l.Contains("interstitial")).ToArray());
+			Assert.True(PRIDALINAndroidNativeBridge.Instance.interstialAdAvailableToLoad);
+			// The pan ends a second after opening: CameraPos shows it.
+			Assert.Equal(new[] { "ad service: on_interstitial_ad_opened", "ad service: on_interstitial_ad_closed" }, Ads(() => EngineDriver.Step(1f)));
 			Assert.False(PRIDALINAndroidNativeBridge.Instance.interstialAdAvailableToLoad);
-			// The pan ends a second after opening: CameraPos asks to show it, and none is left loaded.
-			Assert.Contains("ad service: no interstitial loaded to show", Logs(() => EngineDriver.Step(1f)));
 		}
 	}
 
@@ -185,6 +185,26 @@ public class GameAdsTests
 			Assert.True(s.ExitDialog.gameObject.activeSelf);
 			Assert.False(EngineDriver.QuitRequested);
 		}
+	}
+
+	[Fact]
+	public void BannerWaitsToBeShownWhenAskedNotToShowOnLoad()
+	{
+		Fresh.Engine();
+		PRIDALINAndroidNativeBridge.Instance.InitAdMobAds("banner", "interstitial", PRIDALINAndroidNativeBridge.ADBannerAlignment.BOTTOM, false);
+		Assert.Equal(new[] { "ad service: on_banner_ad_loaded", "ad service: on_banner_ad_loaded" }, Ads(() => EngineDriver.Frame()));
+	}
+
+	[Fact]
+	public void DeviceCallsOfTheBridgeReachItsJavaClass()
+	{
+		Fresh.Engine();
+		EngineDriver.SetPlatform(RuntimePlatform.Android);
+		PRIDALINAndroidNativeBridge bridge = PRIDALINAndroidNativeBridge.Instance;
+		bridge.InstallApk(new byte[] { 1 });
+		bridge.ShowGalleryPicker();
+		bridge.ShowCameraPicker();
+		bridge.checkMyIntOnJava("READY");
 	}
 
 	[Fact]

@@ -69,7 +69,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 		request.AddData("GameID",GameIndexID.ToString());
 		request.AddData("Message",name);
 		request.AddData("SenderUserName",Self.UserName);
-		request.AddData("To",string.Empty);
+		request.AddData("To",string.Join(",",toUserIDs));
 
 		PRIDALINHttpClient client = new PRIDALINHttpClient(WebServiceURL);
 		client.SendData(request.EncodeToBytes());
@@ -106,6 +106,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 						if(result == "1")
 						{
 							LeaveGroupActual(group,onGroupLeft);
+						}else{
+							onGroupLeft(false);
 						}
 						
 					}catch{
@@ -136,6 +138,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 					if(result == "1")
 					{
 						onGroupLeft(true);
+					}else{
+						onGroupLeft(false);
 					}
 
 				}catch{
@@ -165,6 +169,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 					if(result == "1")
 					{
 						onMemberAddedToGroup(true);
+					}else{
+						onMemberAddedToGroup(false);
 					}
 
 				}catch{
@@ -194,6 +200,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 					if(result == "1")
 					{
 						onGroupCreated("Group created",true);
+					}else{
+						onGroupCreated("Failed to create group",false);
 					}
 
 				}catch{
@@ -535,7 +543,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 		}else{
 			if(onLoadedFriendsData != null)
 			{
-				onLoadedFriendsData(false);
+				onLoadedFriendsData(true);
 			}
 		}
 	}
@@ -567,7 +575,10 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 				,new Dictionary<string,string>());
 			}else if(accountType == Account.Eltetix){
 				LoadExtraFriendsData((bool success)=>{
-					onLoadedFriendsData(success);
+					if(onLoadedFriendsData != null)
+					{
+						onLoadedFriendsData(success);
+					}
 				});
 			}
 				
@@ -968,7 +979,10 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 				}else{
 					if(!FB.IsLoggedIn)
 					{
-						onFBLoginCancelled();
+						if(onFBLoginCancelled != null)
+						{
+							onFBLoginCancelled();
+						}
 					}else
 					{
 						if(onLoginSuccessfully != null)
@@ -1465,31 +1479,29 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 				client.GetResponse((www,success)=>{
 					if(success)
 					{
-						if(isLatestTokenSent)
-						{
+						try{
 							string result = PRIDALINRequestBuilder.GetXMLResult(www.text,"DeleteDeviceTokenByUserNameGameIDDeviceTokenResult");
 							
-							try{
-								if(result == "1" || result == "true")
+							// A token never sent is not on the server, so any answer lets the logout go on.
+							if(!isLatestTokenSent || result == "1" || result == "true")
+							{
+								_isLoggedIn = false;
+								if(accountType == Account.Facebook)
 								{
-									_isLoggedIn = false;
-									if(accountType == Account.Facebook)
-									{
-										FB.Logout();
-									}
-									
-									UserID = string.Empty;
-									
-									PlayerPrefs.DeleteKey(LastTokenSentDataKey);
-									
-									onLoggedOut(true);
+									FB.Logout();
 								}
 								
-							}catch{
+								UserID = string.Empty;
+								
+								PlayerPrefs.DeleteKey(LastTokenSentDataKey);
+								
+								onLoggedOut(true);
+							}else{
 								onLoggedOut(false);
 							}
-						}else{
-							onLoggedOut(true);
+							
+						}catch{
+							onLoggedOut(false);
 						}
 					}else{
 						onLoggedOut(false);
@@ -1562,6 +1574,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 	string LastTokenSentDataKey = "LastTokenSentData";
 	void SendDeviceTokenWhenLoggingIn()
 	{
+		isLatestTokenSent = false;
+		
 		if(!PlayerPrefs.HasKey(LastTokenSentDataKey))
 		{
 			PlayerPrefs.SetString(LastTokenSentDataKey,(Self.UserName + "\n" + "NoDeviceID").EncodeTo64());

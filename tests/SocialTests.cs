@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -166,6 +167,39 @@ public class SocialTests : IDisposable
 		Assert.False(m.isLoggedIn);
 		Assert.Equal("ann", Assert.Single(server.DeviceTokens).UserName);
 		Assert.False(PlayerPrefs.HasKey("LastTokenSentData"));
+	}
+
+	[Fact]
+	public void MultiplayerLogoutAnswersWhatHappened()
+	{
+		PRIDALINMultiplayerSocialManager.isMultiplayerGame = true;
+		Register("ann");
+		m.SendMessage("OnAndroidDeviceTokenRegistered", "tok-1");
+		Login("ann");
+		Until(() => m.Self.DeviceToken == "tok-1");
+		Logout();
+		// The server was down at the next login, so its device token was never sent: logging out still logs out.
+		FB.Host.AddUser("fb1", "Fay Bee", null);
+		string up = PRIDALINMultiplayerSocialManager.WebServiceURL;
+		PRIDALINMultiplayerSocialManager.WebServiceURL = "http://127.0.0.1:1/Multiplayer.asmx";
+		FbLogin("fb1");
+		Settle();
+		PRIDALINMultiplayerSocialManager.WebServiceURL = up;
+		bool? ok = null;
+		m.Logout(s => ok = s);
+		Until(() => ok != null);
+		Assert.True(ok.Value);
+		Assert.False(m.isLoggedIn);
+
+		// The device token was renewed since login, and the server holds none such to delete.
+		Login("ann");
+		Until(() => m.Self.DeviceToken == "tok-1");
+		m.SendMessage("OnAndroidDeviceTokenRegistered", "tok-2");
+		ok = null;
+		m.Logout(s => ok = s);
+		Until(() => ok != null);
+		Assert.False(ok.Value);
+		Assert.True(m.isLoggedIn);
 	}
 
 	[Fact]
@@ -358,6 +392,25 @@ public class SocialTests : IDisposable
 		Until(() => crew.Members.Length == 1 && crew.Members[0].UserName == "cy");
 	}
 
+	[Fact]
+	public void RefusedGroupCallsAnswerFailure()
+	{
+		Register("ann");
+		Login("ann");
+		string msg = null;
+		m.CreateGroup("Crew", (t, s) => msg = t);
+		Until(() => msg != null);
+		PRIDALINGroupEnvelop crew = Groups();
+		Until(() => crew.Members.Length == 1);
+		Assert.True(Leave(crew));
+		// The group went with its last member.
+		Assert.False(Leave(crew));
+		bool? added = null;
+		m.AddMemberToGroup(crew, new PRIDALINUserEnvelope("bob"), s => added = s);
+		Until(() => added != null);
+		Assert.False(added.Value);
+	}
+
 	PRIDALINGroupEnvelop Groups()
 	{
 		bool? ok = null;
@@ -383,8 +436,9 @@ public class SocialTests : IDisposable
 		Until(() => done);
 		Register("ann");
 		Login("ann");
-		m.SendInviteNotification(new[] { "bob" });
+		m.SendInviteNotification(new[] { "bob", "cy" });
 		Until(() => server.PlayRequests.Count == 1);
+		Assert.Equal("bob,cy", server.PlayRequests[0].To);
 		Assert.Equal("Ann challenged you.", server.PlayRequests[0].Message);
 		Assert.Equal("ann", server.PlayRequests[0].SenderUserName);
 		Assert.Equal("3", server.PlayRequests[0].GameID);
@@ -445,6 +499,50 @@ public class SocialTests : IDisposable
 		Until(() => friend.profilePictureLoaded);
 		Assert.Equal("Gus Lee", friend.FullName);
 		Assert.Equal(new Color(0, 0, 1, 1), (Color)friend.ProfilePicture.GetPixels32()[0]);
+	}
+
+	[Fact]
+	public void FacebookPlayerWithoutFriendsLoadsFriendsData()
+	{
+		FB.Host.AddUser("fb1", "Fay Bee", null);
+		FbLogin("fb1");
+		bool? ok = null;
+		m.onLoadedFriendsData = s => ok = s;
+		m.LoadFriendsData();
+		Until(() => ok != null);
+		Assert.True(ok.Value);
+		Assert.Empty(m.listOfFriends);
+	}
+
+	[Fact]
+	public void MissingListenersAreSkipped()
+	{
+		// A sign-in cancelled with no cancel listener.
+		FB.Host.AddUser("fb1", "Fay Bee", null);
+		FB.Host.LoginUser = "fb1";
+		FB.Host.LoginOutcome = FB.Host.Outcome.Cancel;
+		m.Login(Account.Facebook);
+		Assert.False(m.isLoggedIn);
+
+		// Friends of a password account loaded with no listener.
+		Register("bob");
+		Register("ann");
+		Login("ann");
+		bool? ok = null;
+		m.AddFriend("bob", s => ok = s);
+		Until(() => ok != null);
+		m.listOfFriends.Clear();
+		List<string> log = new List<string>();
+		Action<string> add = log.Add;
+		EngineDriver.Logged += add;
+		try
+		{
+			m.LoadFriendsData();
+			Until(() => m.listOfFriends.Count == 1);
+			Settle();
+		}
+		finally { EngineDriver.Logged -= add; }
+		Assert.DoesNotContain(log, l => l.Contains("NullReferenceException"));
 	}
 
 	[Fact]

@@ -137,10 +137,10 @@ public static class FB
 
 		if (method == Facebook.HttpMethod.GET && edge == "friends")
 		{
-			// One page: "paging" holds no "next".
-			return new FBResult(new JObject {
-				["data"] = new JArray(Host.FriendsOf(node).Select(f => new JObject { ["id"] = f })),
-				["paging"] = new JObject() }.ToString(Formatting.None), null);
+			// One page: "paging" holds no "next", and an empty list comes without "paging".
+			JObject page = new JObject { ["data"] = new JArray(Host.FriendsOf(node).Select(f => new JObject { ["id"] = f })) };
+			if (Host.FriendsOf(node).Any()) page["paging"] = new JObject();
+			return new FBResult(page.ToString(Formatting.None), null);
 		}
 		if (method == Facebook.HttpMethod.GET && edge == null)
 		{

@@ -43,7 +43,11 @@ public class PRIDALINAdsScreen : MonoBehaviour
     void OnDrawGizmos()
     {
         if (!assignedCamera)
-            assignedCamera = transform.FindChild("__PRIDALIN_AdScreenCamera").GetComponent<Camera>();
+        {
+            Transform cameraChild = transform.FindChild("__PRIDALIN_AdScreenCamera");
+            if (cameraChild)
+                assignedCamera = cameraChild.GetComponent<Camera>();
+        }
         if (!TitleMessageQuad)
             TitleMessageQuad = this.transform.FindChild("1_TitleQuad");
         if (!AdsQuad)
@@ -168,7 +172,7 @@ public class PRIDALINAdsScreen : MonoBehaviour
             {
                 string hittedObjectName = hit.collider.name;
                 // A button fires only when press and release hit the same collider name. The name
-                // is cleared after every release that hits something.
+                // is cleared after every release.
                 if (LastHittedObjectName == hittedObjectName)
                 {
                     bool hitOccured = false;
@@ -182,8 +186,8 @@ public class PRIDALINAdsScreen : MonoBehaviour
                         }
                     }
                 }
-                LastHittedObjectName = string.Empty;
             }
+            LastHittedObjectName = string.Empty;
         }
         else if (Input.GetMouseButtonDown(0))
         {

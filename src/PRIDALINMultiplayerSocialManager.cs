@@ -662,7 +662,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 						{
 							if(www.bytes.Length > 2)
 							{
-								Texture2D photo = new Texture2D(www.texture.width,www.texture.height,TextureFormat.ARGB32,false);
+								Texture2D photo = new Texture2D(1,1,TextureFormat.ARGB32,false);
 								photo.LoadImage(www.bytes);
 								photo.Apply();
 								
@@ -820,6 +820,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 			{
 				StartCoroutine(InitCoroutine(onInitDone));
 			}else{
+				_isInitDone = true;
 				onInitDone();
 			}
 		});
@@ -927,7 +928,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 	
 	IEnumerator RegisterThirdPartyAccounts()
 	{
-		if(PlayerPrefs.GetInt("AlreadyRegistered") == 1)
+		string registeredKey = "AlreadyRegistered" + Self.UserName;
+		if(PlayerPrefs.GetInt(registeredKey) == 1)
 		{
 			yield break;
 		}
@@ -947,7 +949,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 			
 			if(success)
 			{
-				PlayerPrefs.SetInt("AlreadyRegistered",1);
+				PlayerPrefs.SetInt(registeredKey,1);
 				PlayerPrefs.Save();
 			}
 		});

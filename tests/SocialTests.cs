@@ -453,7 +453,7 @@ public class SocialTests : IDisposable
 		Assert.Equal(Account.Facebook, m.Self.accountType);
 		Until(() => m.Self.profilePictureLoaded);
 		Assert.Equal("Fay Bee", m.Self.FullName);
-		Until(() => PlayerPrefs.GetInt("AlreadyRegistered") == 1);
+		Until(() => PlayerPrefs.GetInt("AlreadyRegisteredfb1") == 1);
 
 		// The registered account is found by the game server's search.
 		Logout();

@@ -351,9 +351,7 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 		// Message "READY" is sent from the java plugin once it is ready
 		if (message == "READY") {
 			string s = androidClass.CallStatic<int>("getMyInt").ToString();
-			GUIText label = GetComponent<GUIText>();
-			if (label != null)
-				label.text = "My Int: " + s;
+			GetComponent<GUIText>().text = "My Int: " + s;
 		}
 	}
 

@@ -201,10 +201,12 @@ public class GameAdsTests
 		Fresh.Engine();
 		EngineDriver.SetPlatform(RuntimePlatform.Android);
 		PRIDALINAndroidNativeBridge bridge = PRIDALINAndroidNativeBridge.Instance;
+		bridge.gameObject.AddComponent<GUIText>();
 		bridge.InstallApk(new byte[] { 1 });
 		bridge.ShowGalleryPicker();
 		bridge.ShowCameraPicker();
 		bridge.checkMyIntOnJava("READY");
+		Assert.StartsWith("My Int: ", bridge.GetComponent<GUIText>().text);
 	}
 
 	[Fact]

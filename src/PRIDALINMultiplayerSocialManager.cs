@@ -69,7 +69,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 		request.AddData("GameID",GameIndexID.ToString());
 		request.AddData("Message",name);
 		request.AddData("SenderUserName",Self.UserName);
-		request.AddData("To",string.Empty);
+		request.AddData("To",string.Join(",",toUserIDs));
 
 		PRIDALINHttpClient client = new PRIDALINHttpClient(WebServiceURL);
 		client.SendData(request.EncodeToBytes());
@@ -106,6 +106,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 						if(result == "1")
 						{
 							LeaveGroupActual(group,onGroupLeft);
+						}else{
+							onGroupLeft(false);
 						}
 						
 					}catch{
@@ -136,6 +138,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 					if(result == "1")
 					{
 						onGroupLeft(true);
+					}else{
+						onGroupLeft(false);
 					}
 
 				}catch{
@@ -165,6 +169,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 					if(result == "1")
 					{
 						onMemberAddedToGroup(true);
+					}else{
+						onMemberAddedToGroup(false);
 					}
 
 				}catch{
@@ -194,6 +200,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 					if(result == "1")
 					{
 						onGroupCreated("Group created",true);
+					}else{
+						onGroupCreated("Failed to create group",false);
 					}
 
 				}catch{
@@ -535,7 +543,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 		}else{
 			if(onLoadedFriendsData != null)
 			{
-				onLoadedFriendsData(false);
+				onLoadedFriendsData(true);
 			}
 		}
 	}
@@ -567,7 +575,10 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 				,new Dictionary<string,string>());
 			}else if(accountType == Account.Eltetix){
 				LoadExtraFriendsData((bool success)=>{
-					onLoadedFriendsData(success);
+					if(onLoadedFriendsData != null)
+					{
+						onLoadedFriendsData(success);
+					}
 				});
 			}
 				
@@ -651,7 +662,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 						{
 							if(www.bytes.Length > 2)
 							{
-								Texture2D photo = new Texture2D(www.texture.width,www.texture.height,TextureFormat.ARGB32,false);
+								Texture2D photo = new Texture2D(1,1,TextureFormat.ARGB32,false);
 								photo.LoadImage(www.bytes);
 								photo.Apply();
 								
@@ -809,6 +820,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 			{
 				StartCoroutine(InitCoroutine(onInitDone));
 			}else{
+				_isInitDone = true;
 				onInitDone();
 			}
 		});
@@ -916,7 +928,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 	
 	IEnumerator RegisterThirdPartyAccounts()
 	{
-		if(PlayerPrefs.GetInt("AlreadyRegistered") == 1)
+		string registeredKey = "AlreadyRegistered" + Self.UserName;
+		if(PlayerPrefs.GetInt(registeredKey) == 1)
 		{
 			yield break;
 		}
@@ -936,7 +949,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 			
 			if(success)
 			{
-				PlayerPrefs.SetInt("AlreadyRegistered",1);
+				PlayerPrefs.SetInt(registeredKey,1);
 				PlayerPrefs.Save();
 			}
 		});
@@ -968,7 +981,10 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 				}else{
 					if(!FB.IsLoggedIn)
 					{
-						onFBLoginCancelled();
+						if(onFBLoginCancelled != null)
+						{
+							onFBLoginCancelled();
+						}
 					}else
 					{
 						if(onLoginSuccessfully != null)
@@ -1099,11 +1115,11 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 				if(success)
 				{
 					try{
-						string result = PRIDALINRequestBuilder.GetXMLResult(www.text,"VerifyPasswordRecoveryTokenResponse");
+						string result = PRIDALINRequestBuilder.GetXMLResult(www.text,"VerifyPasswordRecoveryTokenResult");
 						
 						if(result == "true")
 						{
-							ChangePasswordWithoutLogin(email,newpassword,onResetAndChangePasswordDone);
+							ChangePasswordWithoutLogin(email,newpassword,verificationCode,onResetAndChangePasswordDone);
 						}else{
 							onResetAndChangePasswordDone("Invalid token.",false);
 						}
@@ -1125,13 +1141,14 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 		}
 	}
 	
-	void ChangePasswordWithoutLogin(string email,string password,OnResetAndChangePasswordDone onResetAndChangePasswordDone)
+	void ChangePasswordWithoutLogin(string email,string password,string verificationCode,OnResetAndChangePasswordDone onResetAndChangePasswordDone)
 	{
 		PRIDALINRequestBuilder request = new PRIDALINRequestBuilder(PRIDALINRequestBuilder.Format.XML,"ChangePassword");
 		request.AddData("UserName",null);
 		request.AddData("Email",email);
 		request.AddData("OldPassword",null);
 		request.AddData("NewPassword",password);
+		request.AddData("Token",verificationCode);
 		
 		PRIDALINHttpClient client = new PRIDALINHttpClient(WebServiceURL);
 		client.SendData(request.EncodeToBytes());
@@ -1464,31 +1481,29 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 				client.GetResponse((www,success)=>{
 					if(success)
 					{
-						if(isLatestTokenSent)
-						{
+						try{
 							string result = PRIDALINRequestBuilder.GetXMLResult(www.text,"DeleteDeviceTokenByUserNameGameIDDeviceTokenResult");
 							
-							try{
-								if(result == "1" || result == "true")
+							// A token never sent is not on the server, so any answer lets the logout go on.
+							if(!isLatestTokenSent || result == "1" || result == "true")
+							{
+								_isLoggedIn = false;
+								if(accountType == Account.Facebook)
 								{
-									_isLoggedIn = false;
-									if(accountType == Account.Facebook)
-									{
-										FB.Logout();
-									}
-									
-									UserID = string.Empty;
-									
-									PlayerPrefs.DeleteKey(LastTokenSentDataKey);
-									
-									onLoggedOut(true);
+									FB.Logout();
 								}
 								
-							}catch{
+								UserID = string.Empty;
+								
+								PlayerPrefs.DeleteKey(LastTokenSentDataKey);
+								
+								onLoggedOut(true);
+							}else{
 								onLoggedOut(false);
 							}
-						}else{
-							onLoggedOut(true);
+							
+						}catch{
+							onLoggedOut(false);
 						}
 					}else{
 						onLoggedOut(false);
@@ -1561,6 +1576,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 	string LastTokenSentDataKey = "LastTokenSentData";
 	void SendDeviceTokenWhenLoggingIn()
 	{
+		isLatestTokenSent = false;
+		
 		if(!PlayerPrefs.HasKey(LastTokenSentDataKey))
 		{
 			PlayerPrefs.SetString(LastTokenSentDataKey,(Self.UserName + "\n" + "NoDeviceID").EncodeTo64());

@@ -287,7 +287,10 @@ public class AquaPhysics : MonoBehaviour {
 		Invoke ("CallThisFunc", 0.3f);
 		InputX.enabled = false; 
 
-		// Cleared after the checks above, so a later pin entry can count this ring again.
-		IsRingInside = false;
+		// Cleared after the checks above when the ring leaves a pin, so a later pin entry can count
+		// this ring again.
+		if (Counter.CompareTag ("Pin1") || Counter.CompareTag ("Pin2") || Counter.CompareTag ("Pin3")) {
+			IsRingInside = false;
+		}
 	}
 }

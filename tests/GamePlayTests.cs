@@ -322,6 +322,26 @@ public class GamePlayTests
 	}
 
 	[Fact]
+	public void ARingOnThePinStaysOnWhenAnotherTriggerLeavesIt()
+	{
+		using (Scene s = Play(1))
+		{
+			GameObject[] rings = ActiveRings(s);
+			Drop(s.Loader.Pin[0], rings);
+			AquaPhysics ring = rings[0].GetComponent<AquaPhysics>();
+			Assert.True(ring.IsRingInside);
+			// the bounds' trigger passes over the resting ring and leaves it
+			GameObject bounds = new GameObject("Bounds");
+			bounds.AddComponent<BoxCollider>().isTrigger = true;
+			bounds.transform.position = ring.transform.position;
+			Wait(0.1f);
+			bounds.transform.position += new Vector3(0, 10, 0);
+			Wait(0.1f);
+			Assert.True(ring.IsRingInside);
+		}
+	}
+
+	[Fact]
 	public void RingsStayInTheTankAfterABombAndTheLevelIsWon()
 	{
 		string dir = Fresh.Engine();

@@ -91,9 +91,8 @@ public class AquaPhysics : MonoBehaviour {
 			if (ScoreScript.timing && ScoreScript.MagnetUsed)
 			{
 				int Pinnumber = 0;
-				// If the first pin is inactive, Distancemin stays 0 and no later distance is below
-				// it. The ring is then pulled to pin 0 even though that pin is hidden.
-				float Distancemin = 0.0f; 
+				// Starts past any distance, so with the first pin hidden the nearest shown pin wins.
+				float Distancemin = float.MaxValue; 
 				if (ScoreScript.BGLoaderScript.Pin [0].gameObject.activeSelf)
 				{
 					Distancemin = Vector3.Distance(ScoreScript.BGLoaderScript.Pin [0].position + new Vector3 (-0.5f, 2, 0) , Rigidbodyforthis.position);

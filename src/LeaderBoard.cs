@@ -256,7 +256,7 @@ public class LeaderBoard : MonoBehaviour {
 		
 		string selfScore = PRIDALINMultiplayerSocialManager.Instance.Self.Score;
 		
-		if(selfScore!=null)
+		if(selfScore!=null && selfScore.Length >= 1)
 		{
 			DummyFinalScore selfScoreObject= StarSystem.Instance.DeserializeScore(selfScore);
 			

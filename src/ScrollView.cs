@@ -73,17 +73,17 @@ public class ScrollView : MonoBehaviour {
 				}
 			}
 		}		
-		// Exactly 4, 7, or 10 and more friends match no branch, so TerminationXPoint keeps its
-		// previous value.
+		// Up to 3 friends need no scrolling, 4 to 6 scroll to -3, and 7 or more (ten panels at most)
+		// scroll to -5.43.
 		if(LeaderBoardController.Instance.TotalFriends<4)	
 		{
 			TerminationXPoint=0;	
 		}
-		else if((LeaderBoardController.Instance.TotalFriends>4)&&(LeaderBoardController.Instance.TotalFriends<7))
+		else if(LeaderBoardController.Instance.TotalFriends<7)
 		{
 			TerminationXPoint=-3;
 		}
-		else if((LeaderBoardController.Instance.TotalFriends>7)&&(LeaderBoardController.Instance.TotalFriends<10))
+		else
 		{
 			TerminationXPoint=-5.43f;
 		}

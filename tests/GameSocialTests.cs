@@ -229,6 +229,16 @@ public class GameSocialTests : IDisposable
 		OpenLevel1();
 		Assert.True(s.Strip.scrollScreen.All(p => p.activeSelf));
 		Assert.Equal(Enumerable.Range(2, 10).Reverse().Select(k => "F" + k), s.TopTen.NameTextMesh.Select(t => t.text));
+		Assert.Equal(-5.43f, s.Strip.rightTerminationPointDuringSwipe.x); // the strip scrolls on to the last panels
+	}
+
+	[Fact]
+	public void FourFriendsGiveTheStripItsScrollRange()
+	{
+		FB.Host.SetFriends("fb-pat", "fb-ann", "fb-bob", "fb-cy", "fb-new");
+		Login();
+		OpenLevel1();
+		Assert.Equal(-3f, s.Strip.rightTerminationPointDuringSwipe.x);
 	}
 
 	[Fact]

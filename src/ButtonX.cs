@@ -151,7 +151,7 @@ public class ButtonX : MonoBehaviour
 				IdealPosition = localPosition2;
 				transformToMove.localPosition = localPosition2;
 				BoxCollider component2 = GetComponent<BoxCollider>();
-				component2.center = new Vector3((int)_horizontalAnchor * 0.5f, (int)_verticalAnchor * 0.5f, 0f);
+				component2.center = new Vector3((int)_horizontalAnchor * IdealScale.x * 0.5f, (int)_verticalAnchor * 0.5f, 0f);
 				component2.size = new Vector3(IdealScale.x, IdealScale.y, 0.01f);
 				Target.LocalPosition = component2.center;
 			}

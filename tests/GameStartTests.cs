@@ -140,4 +140,24 @@ public class GameStartTests
 			Assert.Equal(new Vector3(-16.5f, 0, 2), s.Score.LevelPopUp.transform.localPosition);
 		}
 	}
+
+	[Fact]
+	public void AButtonsVerticalAnchorKeepsItsHorizontalAnchorInTheEditor()
+	{
+		using (Scene s = Game.Start())
+		{
+			EngineDriver.EditorMode = true;
+			EngineDriver.SetPlatform(RuntimePlatform.WindowsEditor);
+			ButtonX b = GameObject.Find("PlayBtn").GetComponent<ButtonX>();
+			Transform child = b.transform.GetChild(0);
+			child.GetComponent<Renderer>().sharedMaterial.mainTexture = new Texture2D(256, 128);
+			b.horizontalAnchor = ButtonX.HorizontalAnchor.Left;
+			EngineDriver.DrawGizmos();
+			b.verticalAnchor = ButtonX.VerticalAnchor.Up;
+			EngineDriver.DrawGizmos();
+			Assert.Equal(new Vector3(1, -0.5f, 0), child.localPosition);
+			Assert.Equal(child.localPosition, b.GetComponent<BoxCollider>().center);
+			Assert.Equal(child.localPosition, b.Target.LocalPosition);
+		}
+	}
 }

@@ -228,8 +228,8 @@ public class LevelScreenScript : MonoBehaviour
         {  
             Vector3 temppos = UICamera.transform.position;
             // The camera moves opposite the finger: dragging left by 10 pixels pushes it right by
-            // 10 * movespeed * deltaTime * 50.
-            temppos += (new Vector3(mouselastpos.x - InputX.mousePosition.x, 0f, 0f) * movespeed * Time.deltaTime * 50);
+            // 10 * movespeed.
+            temppos += (new Vector3(mouselastpos.x - InputX.mousePosition.x, 0f, 0f) * movespeed);
             UICamera.transform.position = temppos;
             
         }

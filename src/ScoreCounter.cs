@@ -694,8 +694,8 @@ public class ScoreCounter : MonoBehaviour
             }
             PRIDALIN.InputX.enabled = false;
             // The three start positions are reset on every pass. Only earned stars, up to
-            // StarSystemScript.Stars, get zero scale and are shown, and each pass schedules
-            // StarCompleteAnimation after 1 s.
+            // StarSystemScript.Stars, get zero scale and are shown, and StarCompleteAnimation is
+            // scheduled once, 1 s later.
             for (int i = 0; i < StarSystemScript.Stars; i++)
             {
                 StarsForPopUp[0].transform.localPosition = new Vector3(-1.319372f, -6f, -3.519175f);
@@ -704,6 +704,7 @@ public class ScoreCounter : MonoBehaviour
                 StarsForPopUp[i].transform.localScale = new Vector3(0f, 0f, 0f);
                 StarsForPopUp[i].SetActive(true);
                 
+                CancelInvoke("StarCompleteAnimation");
                 Invoke("StarCompleteAnimation", 1f);
             }
             // The level 10 bonus is paid only while BoosterUnlockReached is still 0. The flag is

@@ -33,6 +33,7 @@ public class ScrollView : MonoBehaviour {
 	public Transform forground;
 	public Rect touchRect;
 	public float TerminationXPoint;
+	bool touchBeganInside;
 
 	void Awake()
 	{
@@ -153,10 +154,11 @@ public class ScrollView : MonoBehaviour {
 				// offsets are relative to where the touch began.
 				startTouchPos = hitInfo.point;
 				sourcePos = transform.localPosition;
+				touchBeganInside = true;
 			}
 		}
 		
-		if(PRIDALIN.InputX.GetMouseButton(0) && touchRectContains)
+		if(PRIDALIN.InputX.GetMouseButton(0) && touchRectContains && touchBeganInside)
 		{
 			
 			Ray ray = camera.ScreenPointToRay((Vector3)PRIDALIN.InputX.mousePosition);
@@ -180,6 +182,7 @@ public class ScrollView : MonoBehaviour {
 		
 		if(PRIDALIN.InputX.GetMouseButtonUp(0))
 		{			
+			touchBeganInside = false;
 			// Position 0 is the left stop; dragged past it, the strip snaps back to
 			// leftTerminationPointDuringSwipe.
 			if(temporaryPos.x > 0f )

@@ -200,6 +200,7 @@ public class GameSocialTests : IDisposable
 		Assert.Equal(new[] { true, true, true, false }, s.Strip.scrollScreen.Take(4).Select(p => p.activeSelf));
 
 		// Dragged left, the strip follows (twice the finger); released, it snaps back to its stop.
+		Wait(0.5f); // the strip measures its touch area 2.1 s after it shows
 		Vector3 rest = s.Strip.transform.localPosition;
 		Vector2 p0 = Scene.ScreenPoint("StripForeground");
 		EngineDriver.MouseDown(p0);

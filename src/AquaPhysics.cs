@@ -216,11 +216,10 @@ public class AquaPhysics : MonoBehaviour {
 						Animation2D.DoAnimate (ScoreScript.RingsInsideCounterTxt.transform, new Vector3 (-18.5f, -6, 0), Animation2D.AnimationMode.LocalPosition, false, 1.5f, ScoreScript.animCurve, 1, new Vector3 (1f,1f,1f));
 					}
 
-					// Each ring name is added to RingsInsideNames once, and a name is only ever
-					// added. So the 100 points and the sound are given once per ring, even if it
-					// slides off and lands again. A name contained in an earlier name also counts
-					// as already scored.
-					if (!ScoreCounter.RingsInsideNames.Contains(Rigidbodyforthis.gameObject.name))
+					// Each ring name is added to RingsInsideNames once, between commas, and a name is
+					// only ever added. So the 100 points and the sound are given once per ring, even
+					// if it slides off and lands again.
+					if (!ScoreCounter.RingsInsideNames.Contains("," + Rigidbodyforthis.gameObject.name + ","))
 					{
 						AllSoundController.instance.UISource.Stop ();
 						AllSoundController.instance.UISource.loop = false;
@@ -230,7 +229,7 @@ public class AquaPhysics : MonoBehaviour {
 						Animation2D.DoAnimate (ScoreScript.pointstext [RandomPointsTxt].transform, new Vector3 (-17f, 0, 0), Animation2D.AnimationMode.LocalPosition, false, 0.0f, ScoreScript.animCurve, 1, new Vector3 (1f,1f,1f));
 						Animation2D.DoAnimate (ScoreScript.pointstext [RandomPointsTxt].transform, new Vector3 (-17, -6, 0), Animation2D.AnimationMode.LocalPosition, false, 1.5f, ScoreScript.animCurve, 1, new Vector3 (1f,1f,1f));
 
-						ScoreCounter.RingsInsideNames = ScoreCounter.RingsInsideNames + Rigidbodyforthis.gameObject.name;
+						ScoreCounter.RingsInsideNames = ScoreCounter.RingsInsideNames + "," + Rigidbodyforthis.gameObject.name + ",";
 						ScoreScript.Score = ScoreScript.Score + 100;
 						ScoreScript.Score_counter.text = "" + ScoreScript.Score;
 					}

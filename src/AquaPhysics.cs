@@ -91,9 +91,8 @@ public class AquaPhysics : MonoBehaviour {
 			if (ScoreScript.timing && ScoreScript.MagnetUsed)
 			{
 				int Pinnumber = 0;
-				// If the first pin is inactive, Distancemin stays 0 and no later distance is below
-				// it. The ring is then pulled to pin 0 even though that pin is hidden.
-				float Distancemin = 0.0f; 
+				// Starts past any distance, so with the first pin hidden the nearest shown pin wins.
+				float Distancemin = float.MaxValue; 
 				if (ScoreScript.BGLoaderScript.Pin [0].gameObject.activeSelf)
 				{
 					Distancemin = Vector3.Distance(ScoreScript.BGLoaderScript.Pin [0].position + new Vector3 (-0.5f, 2, 0) , Rigidbodyforthis.position);
@@ -217,11 +216,10 @@ public class AquaPhysics : MonoBehaviour {
 						Animation2D.DoAnimate (ScoreScript.RingsInsideCounterTxt.transform, new Vector3 (-18.5f, -6, 0), Animation2D.AnimationMode.LocalPosition, false, 1.5f, ScoreScript.animCurve, 1, new Vector3 (1f,1f,1f));
 					}
 
-					// Each ring name is added to RingsInsideNames once, and a name is only ever
-					// added. So the 100 points and the sound are given once per ring, even if it
-					// slides off and lands again. A name contained in an earlier name also counts
-					// as already scored.
-					if (!ScoreCounter.RingsInsideNames.Contains(Rigidbodyforthis.gameObject.name))
+					// Each ring name is added to RingsInsideNames once, between commas, and a name is
+					// only ever added. So the 100 points and the sound are given once per ring, even
+					// if it slides off and lands again.
+					if (!ScoreCounter.RingsInsideNames.Contains("," + Rigidbodyforthis.gameObject.name + ","))
 					{
 						AllSoundController.instance.UISource.Stop ();
 						AllSoundController.instance.UISource.loop = false;
@@ -231,7 +229,7 @@ public class AquaPhysics : MonoBehaviour {
 						Animation2D.DoAnimate (ScoreScript.pointstext [RandomPointsTxt].transform, new Vector3 (-17f, 0, 0), Animation2D.AnimationMode.LocalPosition, false, 0.0f, ScoreScript.animCurve, 1, new Vector3 (1f,1f,1f));
 						Animation2D.DoAnimate (ScoreScript.pointstext [RandomPointsTxt].transform, new Vector3 (-17, -6, 0), Animation2D.AnimationMode.LocalPosition, false, 1.5f, ScoreScript.animCurve, 1, new Vector3 (1f,1f,1f));
 
-						ScoreCounter.RingsInsideNames = ScoreCounter.RingsInsideNames + Rigidbodyforthis.gameObject.name;
+						ScoreCounter.RingsInsideNames = ScoreCounter.RingsInsideNames + "," + Rigidbodyforthis.gameObject.name + ",";
 						ScoreScript.Score = ScoreScript.Score + 100;
 						ScoreScript.Score_counter.text = "" + ScoreScript.Score;
 					}
@@ -287,7 +285,10 @@ public class AquaPhysics : MonoBehaviour {
 		Invoke ("CallThisFunc", 0.3f);
 		InputX.enabled = false; 
 
-		// Cleared after the checks above, so a later pin entry can count this ring again.
-		IsRingInside = false;
+		// Cleared after the checks above when the ring leaves a pin, so a later pin entry can count
+		// this ring again.
+		if (Counter.CompareTag ("Pin1") || Counter.CompareTag ("Pin2") || Counter.CompareTag ("Pin3")) {
+			IsRingInside = false;
+		}
 	}
 }

@@ -33,6 +33,7 @@ public class ScrollView : MonoBehaviour {
 	public Transform forground;
 	public Rect touchRect;
 	public float TerminationXPoint;
+	bool touchBeganInside;
 
 	void Awake()
 	{
@@ -73,17 +74,17 @@ public class ScrollView : MonoBehaviour {
 				}
 			}
 		}		
-		// Exactly 4, 7, or 10 and more friends match no branch, so TerminationXPoint keeps its
-		// previous value.
+		// Up to 3 friends need no scrolling, 4 to 6 scroll to -3, and 7 or more (ten panels at most)
+		// scroll to -5.43.
 		if(LeaderBoardController.Instance.TotalFriends<4)	
 		{
 			TerminationXPoint=0;	
 		}
-		else if((LeaderBoardController.Instance.TotalFriends>4)&&(LeaderBoardController.Instance.TotalFriends<7))
+		else if(LeaderBoardController.Instance.TotalFriends<7)
 		{
 			TerminationXPoint=-3;
 		}
-		else if((LeaderBoardController.Instance.TotalFriends>7)&&(LeaderBoardController.Instance.TotalFriends<10))
+		else
 		{
 			TerminationXPoint=-5.43f;
 		}
@@ -153,10 +154,11 @@ public class ScrollView : MonoBehaviour {
 				// offsets are relative to where the touch began.
 				startTouchPos = hitInfo.point;
 				sourcePos = transform.localPosition;
+				touchBeganInside = true;
 			}
 		}
 		
-		if(PRIDALIN.InputX.GetMouseButton(0) && touchRectContains)
+		if(PRIDALIN.InputX.GetMouseButton(0) && touchRectContains && touchBeganInside)
 		{
 			
 			Ray ray = camera.ScreenPointToRay((Vector3)PRIDALIN.InputX.mousePosition);
@@ -180,6 +182,7 @@ public class ScrollView : MonoBehaviour {
 		
 		if(PRIDALIN.InputX.GetMouseButtonUp(0))
 		{			
+			touchBeganInside = false;
 			// Position 0 is the left stop; dragged past it, the strip snaps back to
 			// leftTerminationPointDuringSwipe.
 			if(temporaryPos.x > 0f )

@@ -200,6 +200,7 @@ public class GameSocialTests : IDisposable
 		Assert.Equal(new[] { true, true, true, false }, s.Strip.scrollScreen.Take(4).Select(p => p.activeSelf));
 
 		// Dragged left, the strip follows (twice the finger); released, it snaps back to its stop.
+		Wait(0.5f); // the strip measures its touch area 2.1 s after it shows
 		Vector3 rest = s.Strip.transform.localPosition;
 		Vector2 p0 = Scene.ScreenPoint("StripForeground");
 		EngineDriver.MouseDown(p0);
@@ -229,6 +230,16 @@ public class GameSocialTests : IDisposable
 		OpenLevel1();
 		Assert.True(s.Strip.scrollScreen.All(p => p.activeSelf));
 		Assert.Equal(Enumerable.Range(2, 10).Reverse().Select(k => "F" + k), s.TopTen.NameTextMesh.Select(t => t.text));
+		Assert.Equal(-5.43f, s.Strip.rightTerminationPointDuringSwipe.x); // the strip scrolls on to the last panels
+	}
+
+	[Fact]
+	public void FourFriendsGiveTheStripItsScrollRange()
+	{
+		FB.Host.SetFriends("fb-pat", "fb-ann", "fb-bob", "fb-cy", "fb-new");
+		Login();
+		OpenLevel1();
+		Assert.Equal(-3f, s.Strip.rightTerminationPointDuringSwipe.x);
 	}
 
 	[Fact]

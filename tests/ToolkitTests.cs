@@ -489,6 +489,17 @@ public class ToolkitTests : IDisposable
 		Assert.Null(LastOpenedURL);
 	}
 
+	[Fact]
+	public void GameDataWithoutAPlatformFileOpensNoLink()
+	{
+		typeof(GameData).GetField("loaded", NS).SetValue(null, false);
+		GameData.CurrentPlatformData = GameData.PlatformData.NONE;
+		LastOpenedURL = "http://opened.before/";
+		GameData.CallMoreLink();
+		GameData.RedirectToDownloadURL();
+		Assert.Equal("http://opened.before/", LastOpenedURL);
+	}
+
 	// 8. Localization
 
 	[Fact]

@@ -37,8 +37,8 @@ namespace PRIDALIN
 
                 string fileName = string.Empty;
 
-                // NONE and WEBPLAYER choose no file, so the load gets the folder name alone and
-                // the asset comes back null.
+                // NONE and WEBPLAYER choose no file, so the asset comes back null and there are
+                // no links to open.
                 if (CurrentPlatformData == PlatformData.IOS)
                 {
                     fileName = appendFilePath + "IOSConstants";
@@ -55,6 +55,10 @@ namespace PRIDALIN
 
                 string tempFileName = fileName;
                 TextAsset tempStore_URL = Resources.Load(tempFileName) as TextAsset;
+                if (tempStore_URL == null)
+                {
+                    return;
+                }
                 string TempContent = tempStore_URL.text.ToString();
 
                 Resources.UnloadAsset(tempStore_URL);
@@ -72,12 +76,18 @@ namespace PRIDALIN
         public static void CallMoreLink()
         {
             LoadIfNotLoaded();
-            Application.OpenURL(MoreLink);
+            if (!string.IsNullOrEmpty(MoreLink))
+            {
+                Application.OpenURL(MoreLink);
+            }
         }
         public static void RedirectToDownloadURL()
         {
             LoadIfNotLoaded();
-            Application.OpenURL(DownloadLink);
+            if (!string.IsNullOrEmpty(DownloadLink))
+            {
+                Application.OpenURL(DownloadLink);
+            }
         }
         #endregion
     }

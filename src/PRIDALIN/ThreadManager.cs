@@ -53,9 +53,12 @@ namespace PRIDALIN
 		/// </param>
 		public static void DispatchUnityMethod(Action action)
 		{
-			// Added from worker threads without a lock while Update removes on the main thread, so
-			// concurrent access is not synchronized.
-			ThreadManagerMonobehaviour.ListOfDispatchedMethods.Add(action);
+			// Added from worker threads while Update removes on the main thread, so both lock the
+			// list.
+			lock(ThreadManagerMonobehaviour.ListOfDispatchedMethods)
+			{
+				ThreadManagerMonobehaviour.ListOfDispatchedMethods.Add(action);
+			}
 		}
 		
 		public static bool isApplicationPaused{ get{ return ThreadManagerMonobehaviour.isApplicationPaused; } }
@@ -109,8 +112,12 @@ namespace PRIDALIN
 			// runs in this frame, in the order it was dispatched.
 			for(int i = 0; i < ListOfDispatchedMethods.Count; i++)
 			{
-				Action action = ListOfDispatchedMethods[i];
-				ListOfDispatchedMethods.RemoveAt(i--);
+				Action action;
+				lock(ListOfDispatchedMethods)
+				{
+					action = ListOfDispatchedMethods[i];
+					ListOfDispatchedMethods.RemoveAt(i--);
+				}
 				action();
 			}
 		}

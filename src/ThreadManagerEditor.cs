@@ -33,8 +33,11 @@ public class ThreadManagerEditor
 	
 	public static void DispatchThreadSafeFunction(Action action)
 	{
-		// A plain List with no lock, so calls from several threads at once can race on Add.
-		ListOfFunctionsToCall.Add(action);
+		// Called from several threads at once, so each add locks the list.
+		lock(ListOfFunctionsToCall)
+		{
+			ListOfFunctionsToCall.Add(action);
+		}
 	}
 	
 	public delegate void OnThreadCompleted();

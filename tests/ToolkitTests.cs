@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using PRIDALIN;
 using UnityEngine;
 using Xunit;
@@ -407,6 +408,34 @@ public class ToolkitTests : IDisposable
 		Frame();
 		Assert.Equal(new[] { 0, 1, 2, 3 }, ran);
 		Assert.Empty(ThreadManagerMonobehaviour.ListOfDispatchedMethods);
+	}
+
+	// Four threads that start together, each making the call that many times.
+	static Task OnFourThreads(int times, Action call)
+	{
+		Barrier start = new Barrier(4);
+		Task[] workers = new Task[4];
+		for (int t = 0; t < 4; t++)
+			workers[t] = Task.Factory.StartNew(() =>
+			{
+				start.SignalAndWait();
+				for (int i = 0; i < times; i++) call();
+			}, TaskCreationOptions.LongRunning);
+		return Task.WhenAll(workers);
+	}
+
+	[Fact]
+	public void MethodsDispatchedFromManyThreadsAreAllKept()
+	{
+		ThreadManagerMonobehaviour.ListOfDispatchedMethods.Clear();
+		OnFourThreads(500000, () => ThreadManager.DispatchUnityMethod(() => { })).Wait();
+		Assert.Equal(2000000, ThreadManagerMonobehaviour.ListOfDispatchedMethods.Count);
+		ThreadManagerMonobehaviour.ListOfDispatchedMethods.Clear();
+
+		ThreadManagerEditor.ListOfFunctionsToCall.Clear();
+		OnFourThreads(500000, () => ThreadManagerEditor.DispatchThreadSafeFunction(() => { })).Wait();
+		Assert.Equal(2000000, ThreadManagerEditor.ListOfFunctionsToCall.Count);
+		ThreadManagerEditor.ListOfFunctionsToCall.Clear();
 	}
 
 	[Fact]

@@ -365,6 +365,25 @@ public class ToolkitTests : IDisposable
 		Assert.Equal(1f, ball.transform.position.y, 1);
 	}
 
+	[Fact]
+	public void ObjectDraggingByDefaultStaysWhereItIsAfterAnEarlierDrag()
+	{
+		Camera cam = Cam();
+		TouchDragManager.Instance.SetCamera(cam);
+		GameObject box = GameObject.CreatePrimitive(PrimitiveType.Cube);
+		box.transform.AddDragListener();
+		// Taken off its centre, moved up and let go.
+		Vector2 p = At(cam, new Vector3(0.3f, 0, 0));
+		Press(p); Move(p + new Vector2(0, 144));
+		Step(0.5f);
+		Release(p + new Vector2(0, 144));
+		GameObject ball = new GameObject("Ball");
+		ball.transform.position = new Vector3(-2, -2, 0);
+		ball.transform.AddListenerWithIsDraggingByDefault();
+		Step(0.5f);
+		Assert.True((ball.transform.position - new Vector3(-2, -2, 0)).magnitude < 1e-3f);
+	}
+
 	// 4. Zoom and TimeX
 
 	[Fact]

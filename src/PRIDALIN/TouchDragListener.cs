@@ -144,6 +144,9 @@ namespace PRIDALIN
             isInAlwaysDrag = false;
             // Keeps the object's depth so drag targets stay on its current z plane.
             LocalZPosition = currentListenerTransform.position.z;
+            // The drag starts where the object is, without the grab offset of an earlier press.
+            TargetOfObjectIfAlwaysDrag = currentListenerTransform.position;
+            ExtraOffset = Vector3.zero;
 
             {
                 LastMousePosition = InputX.mousePosition;

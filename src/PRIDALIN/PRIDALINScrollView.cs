@@ -542,6 +542,7 @@ namespace PRIDALIN
             DestroyImmediate(BG.GetComponent<Collider>()); //Destroy the default mesh collider
             BoxCollider bg_BoxCol = (BG.AddComponent<BoxCollider>());
             bg_BoxCol.size = new Vector3(1f, 1f, 0.01f);
+            ScrollView.BGRenderer = BG.GetComponent<Renderer>();
             //END- for the background
 
 
@@ -552,10 +553,12 @@ namespace PRIDALIN
             ForeGround.transform.localPosition = new Vector3(3.568745f, 0, -0.1590052f);
             ForeGround.transform.localScale = new Vector3(7.13749f, 1.624954f, 1f);
             DestroyImmediate(ForeGround.GetComponent<Collider>()); //Destroy the default mesh collider
+            ScrollView.ForeGround = ForeGround.transform;
             Material BackgroundMat = Resources.Load("PRIDALINData/Materials/scrollBG", typeof(Material)) as Material;
             // This changes the shader on a shared material asset loaded from Resources, so every
             // user of that material is affected.
             BackgroundMat.shader = Shader.Find("PRIDALIN/Predefined/ScrollView_Background");
+            BG.GetComponent<Renderer>().sharedMaterial = BackgroundMat;
             ForeGround.GetComponent<Renderer>().sharedMaterial = (Resources.Load("PRIDALINData/Materials/scrollForeground", typeof(Material)) as Material);
             ForeGround.GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("PRIDALIN/Predefined/ScrollView_Foreground");
             //END- for the foreground
@@ -571,6 +574,8 @@ namespace PRIDALIN
             AllElements.transform.parent = MainParent.transform;
             AllElements.transform.localPosition = new Vector3(-3.405421f, 0, -0.07000577f);
             AllElements.transform.localScale = Vector3.one * 0.84f;
+            ScrollView.AllElements = AllElements.transform;
+            ScrollView._UICamera = Camera.main;
 
             GameObject SingleElementSample = new GameObject("Element");
             Mesh quadMesh = Resources.Load("PRIDALINData/Models/Plane_LeftAnchor", typeof(Mesh)) as Mesh;

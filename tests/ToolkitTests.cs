@@ -480,6 +480,19 @@ public class ToolkitTests : IDisposable
 	}
 
 	[Fact]
+	public void ShellEndsForCommandsReadingInputOrWritingManyErrors()
+	{
+		Func<string, string, string> run = (file, arguments) =>
+		{
+			Task<string> shell = Task.Run(() => PRIDALINShell.Shell(file, arguments));
+			Assert.True(shell.Wait(10000));
+			return shell.Result;
+		};
+		Assert.Equal("", run("cat", ""));
+		Assert.Equal("done\n", run("sh", "-c \"head -c 100000 /dev/zero >&2; echo done\""));
+	}
+
+	[Fact]
 	public void ValidateSystemAnswersEmptyWhenServerPortAccepts()
 	{
 		string before = Environment.GetEnvironmentVariable("PRIDALIN_SERVER_IP");

@@ -19,12 +19,16 @@ namespace PRIDALIN{
 	 
 	    /// <summary>
 	    /// Reads all output before waiting; waiting first could deadlock once the stdout pipe
-	    /// buffer fills. Stderr is redirected but never read.
+	    /// buffer fills. Stdin is closed, so a command reading it ends, and stderr is read and
+	    /// dropped, so a full stderr pipe does not block the command.
 	    /// </summary>
 	    public static string Shell(string filename, string arguments){
 			Process p = shellp(filename, arguments);
+			p.StandardInput.Close();
+			p.BeginErrorReadLine();
 			string output = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
+			p.Dispose();
 			return output;
 	    }
 	} 

@@ -410,6 +410,19 @@ public class ToolkitTests : IDisposable
 		Assert.Equal(5f, cam.orthographicSize, 1);
 	}
 
+	[Fact]
+	public void ZoomStartedAgainRunsItsWholeTime()
+	{
+		Camera cam = Cam(5f);
+		cam.DoZoom(8f, Vector3.zero, 2f);
+		Step(1f);
+		// The first zoom's end falls in the middle of the second one.
+		cam.DoZoom(3f, Vector3.zero, 2f);
+		Step(2.5f);
+		Assert.Equal(3f, cam.orthographicSize, 2);
+		Assert.False(PRIDALINZoom.Instance.enabled);
+	}
+
 	// 5. Threads
 
 	[Fact]

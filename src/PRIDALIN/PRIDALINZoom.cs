@@ -76,6 +76,8 @@ namespace PRIDALIN{
 			positionLerpSpeed 		= InverseFlerpVector3(cameraTransform.position, ToWorldPosition	, timeLength);
 			
 			
+			// An earlier zoom's pending stop would cut this one short.
+			CancelInvoke("StopScript");
 			Invoke("StopScript",timeLength);
 		}
 		

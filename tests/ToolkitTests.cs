@@ -637,6 +637,16 @@ public class ToolkitTests : IDisposable
 	}
 
 	[Fact]
+	public void TwoDSoundPlaysWhereTheMainCameraHears()
+	{
+		Camera cam = Cam();
+		cam.gameObject.tag = "MainCamera";
+		cam.transform.position = new Vector3(40, 0, -10);
+		SoundPlayer.Play2DSound(new AudioClip(), 1f);
+		Assert.Equal(cam.transform.position, GameObject.Find("One shot audio").transform.position);
+	}
+
+	[Fact]
 	public void AudioLoopObjectPlaysPausesResumesAndStops()
 	{
 		AudioSource src = new GameObject("Loop").AddComponent<AudioSource>();

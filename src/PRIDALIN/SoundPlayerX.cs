@@ -45,8 +45,14 @@ namespace PRIDALIN
         static List<AudioSource> pool = new List<AudioSource>();
         public static void Play2DSound(AudioClip clip,float volume)
         {
-            // 2D sounds are placed at the world origin.
-            AudioSource.PlayClipAtPoint(clip,Vector3.zero, volume);
+            // 2D sounds are placed at the main camera, where the listener hears them at full
+            // volume; without a main camera they are placed at the world origin.
+            Vector3 position = Vector3.zero;
+            if (Camera.main)
+            {
+                position = Camera.main.transform.position;
+            }
+            AudioSource.PlayClipAtPoint(clip,position, volume);
         }
         public static void Play3DSound(AudioClip clip, Vector3 location, float volume)
         {

@@ -177,9 +177,9 @@ namespace PRIDALIN
             ScrollRect.y = position.y - (ScrollRect.height * 0.5f);
 
 
-            // Any z rotation at all is treated as a 90 degree turn. Width and height are swapped,
-            // and the rect is centred on the background again.
-            if (BGRenderer.transform.eulerAngles.z != 0)
+            // A z rotation nearest a quarter turn (90 or 270 degrees) swaps width and height, and
+            // the rect is centred on the background again; one nearest a half turn keeps them.
+            if ((int)(BGRenderer.transform.eulerAngles.z / 90 + 0.5f) % 2 == 1)
             {
                 float tempWidth = ScrollRect.width;
                 ScrollRect.width = ScrollRect.height;

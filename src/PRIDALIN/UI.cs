@@ -158,8 +158,9 @@ namespace PRIDALIN
             r.x = centerOnScreenSpace.x - r.width * 0.5f;//Set Topleft corner coordinate-x
             r.y = centerOnScreenSpace.y - r.height * 0.5f;//Set Topleft corner coordinate-y
 
-            // Any Z rotation swaps width and height, which is right only for turns of 90 degrees.
-            if (transform.eulerAngles.z != 0)
+            // A Z rotation nearest a quarter turn (90 or 270 degrees) swaps width and height; one
+            // nearest a half turn keeps them.
+            if ((int)(transform.eulerAngles.z / 90 + 0.5f) % 2 == 1)
             {
                 float tempRectSwapHolder = r.width;
                 r.width = r.height;

@@ -106,7 +106,7 @@ namespace PRIDALIN
         private float CenterXOfScrollLocal = 0f;
         private Vector2 lastMousePosition;
         private float timeWhenTouchStarted;
-        private bool previousTouchExist = true;
+        private bool previousTouchExist = false;
         private bool isScrolling = false;
 
         private Vector3 lerpDifference;

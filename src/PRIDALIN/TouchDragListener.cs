@@ -174,9 +174,10 @@ namespace PRIDALIN
             currentListenerTransform = t;
             someListenerExistToMove = true;
             LocalZPosition = currentListenerTransform.position.z;
-            // Starting the target at the object's own position stops it from jumping before the
-            // first pointer move.
+            // Starting the target at the object's own position, without the grab offset of an
+            // earlier press, stops it from jumping before the first pointer move.
             TargetOfObjectIfAlwaysDrag = currentListenerTransform.position;
+            ExtraOffset = Vector3.zero;
 
             {
                 LastMousePosition = InputX.mousePosition;

@@ -240,10 +240,15 @@ namespace PRIDALIN
             Vector2 _mousePosition = InputX.mousePosition;
             float time = Time.time;
 
+            // A second call at the same Time.time keeps the last speed instead of dividing by zero.
+            if (time == lastFrameShakeTimeStarted)
+            {
+                return;
+            }
+
             Vector2 _MouseDelta = _mousePosition - LastMousePosition;
             // Sum of normalized x and y movement times 10, divided by elapsed seconds. Example:
-            // 108 px on a 1080-wide screen in 0.1 s gives (0.1*10)/0.1 = 10. Two calls with the
-            // same Time.time divide by zero.
+            // 108 px on a 1080-wide screen in 0.1 s gives (0.1*10)/0.1 = 10.
             LastFrameShakeSpeed = ((Mathf.Abs(_MouseDelta.x) * UI.inverseScreenWidth + Mathf.Abs(_MouseDelta.y) * UI.inverseScreenHeight) * 10) / (time - lastFrameShakeTimeStarted);
 
             LastMousePosition = _mousePosition;

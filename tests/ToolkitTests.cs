@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using PRIDALIN;
 using UnityEngine;
 using Xunit;
@@ -364,6 +365,25 @@ public class ToolkitTests : IDisposable
 		Assert.Equal(1f, ball.transform.position.y, 1);
 	}
 
+	[Fact]
+	public void ObjectDraggingByDefaultStaysWhereItIsAfterAnEarlierDrag()
+	{
+		Camera cam = Cam();
+		TouchDragManager.Instance.SetCamera(cam);
+		GameObject box = GameObject.CreatePrimitive(PrimitiveType.Cube);
+		box.transform.AddDragListener();
+		// Taken off its centre, moved up and let go.
+		Vector2 p = At(cam, new Vector3(0.3f, 0, 0));
+		Press(p); Move(p + new Vector2(0, 144));
+		Step(0.5f);
+		Release(p + new Vector2(0, 144));
+		GameObject ball = new GameObject("Ball");
+		ball.transform.position = new Vector3(-2, -2, 0);
+		ball.transform.AddListenerWithIsDraggingByDefault();
+		Step(0.5f);
+		Assert.True((ball.transform.position - new Vector3(-2, -2, 0)).magnitude < 1e-3f);
+	}
+
 	// 4. Zoom and TimeX
 
 	[Fact]
@@ -390,6 +410,19 @@ public class ToolkitTests : IDisposable
 		Assert.Equal(5f, cam.orthographicSize, 1);
 	}
 
+	[Fact]
+	public void ZoomStartedAgainRunsItsWholeTime()
+	{
+		Camera cam = Cam(5f);
+		cam.DoZoom(8f, Vector3.zero, 2f);
+		Step(1f);
+		// The first zoom's end falls in the middle of the second one.
+		cam.DoZoom(3f, Vector3.zero, 2f);
+		Step(2.5f);
+		Assert.Equal(3f, cam.orthographicSize, 2);
+		Assert.False(PRIDALINZoom.Instance.enabled);
+	}
+
 	// 5. Threads
 
 	[Fact]
@@ -407,6 +440,34 @@ public class ToolkitTests : IDisposable
 		Frame();
 		Assert.Equal(new[] { 0, 1, 2, 3 }, ran);
 		Assert.Empty(ThreadManagerMonobehaviour.ListOfDispatchedMethods);
+	}
+
+	// Four threads that start together, each making the call that many times.
+	static Task OnFourThreads(int times, Action call)
+	{
+		Barrier start = new Barrier(4);
+		Task[] workers = new Task[4];
+		for (int t = 0; t < 4; t++)
+			workers[t] = Task.Factory.StartNew(() =>
+			{
+				start.SignalAndWait();
+				for (int i = 0; i < times; i++) call();
+			}, TaskCreationOptions.LongRunning);
+		return Task.WhenAll(workers);
+	}
+
+	[Fact]
+	public void MethodsDispatchedFromManyThreadsAreAllKept()
+	{
+		ThreadManagerMonobehaviour.ListOfDispatchedMethods.Clear();
+		OnFourThreads(500000, () => ThreadManager.DispatchUnityMethod(() => { })).Wait();
+		Assert.Equal(2000000, ThreadManagerMonobehaviour.ListOfDispatchedMethods.Count);
+		ThreadManagerMonobehaviour.ListOfDispatchedMethods.Clear();
+
+		ThreadManagerEditor.ListOfFunctionsToCall.Clear();
+		OnFourThreads(500000, () => ThreadManagerEditor.DispatchThreadSafeFunction(() => { })).Wait();
+		Assert.Equal(2000000, ThreadManagerEditor.ListOfFunctionsToCall.Count);
+		ThreadManagerEditor.ListOfFunctionsToCall.Clear();
 	}
 
 	[Fact]
@@ -429,6 +490,19 @@ public class ToolkitTests : IDisposable
 	public void ShellReturnsProcessOutput()
 	{
 		Assert.Equal("hello\n", PRIDALINShell.Shell("echo", "hello"));
+	}
+
+	[Fact]
+	public void ShellEndsForCommandsReadingInputOrWritingManyErrors()
+	{
+		Func<string, string, string> run = (file, arguments) =>
+		{
+			Task<string> shell = Task.Run(() => PRIDALINShell.Shell(file, arguments));
+			Assert.True(shell.Wait(10000));
+			return shell.Result;
+		};
+		Assert.Equal("", run("cat", ""));
+		Assert.Equal("done\n", run("sh", "-c \"head -c 100000 /dev/zero >&2; echo done\""));
 	}
 
 	[Fact]
@@ -487,6 +561,17 @@ public class ToolkitTests : IDisposable
 		// The failed load is not retried.
 		GameData.CallMoreLink();
 		Assert.Null(LastOpenedURL);
+	}
+
+	[Fact]
+	public void GameDataWithoutAPlatformFileOpensNoLink()
+	{
+		typeof(GameData).GetField("loaded", NS).SetValue(null, false);
+		GameData.CurrentPlatformData = GameData.PlatformData.NONE;
+		LastOpenedURL = "http://opened.before/";
+		GameData.CallMoreLink();
+		GameData.RedirectToDownloadURL();
+		Assert.Equal("http://opened.before/", LastOpenedURL);
 	}
 
 	// 8. Localization
@@ -549,6 +634,16 @@ public class ToolkitTests : IDisposable
 		Assert.True(a == null);
 		SoundPlayer.Play3DSound(b, new Vector3(1, 2, 3), 0.9f);
 		Assert.Equal(new Vector3(1, 2, 3), GameObject.Find("One shot audio").transform.position);
+	}
+
+	[Fact]
+	public void TwoDSoundPlaysWhereTheMainCameraHears()
+	{
+		Camera cam = Cam();
+		cam.gameObject.tag = "MainCamera";
+		cam.transform.position = new Vector3(40, 0, -10);
+		SoundPlayer.Play2DSound(new AudioClip(), 1f);
+		Assert.Equal(cam.transform.position, GameObject.Find("One shot audio").transform.position);
 	}
 
 	[Fact]

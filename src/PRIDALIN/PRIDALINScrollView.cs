@@ -106,7 +106,7 @@ namespace PRIDALIN
         private float CenterXOfScrollLocal = 0f;
         private Vector2 lastMousePosition;
         private float timeWhenTouchStarted;
-        private bool previousTouchExist = true;
+        private bool previousTouchExist = false;
         private bool isScrolling = false;
 
         private Vector3 lerpDifference;
@@ -177,9 +177,9 @@ namespace PRIDALIN
             ScrollRect.y = position.y - (ScrollRect.height * 0.5f);
 
 
-            // Any z rotation at all is treated as a 90 degree turn. Width and height are swapped,
-            // and the rect is centred on the background again.
-            if (BGRenderer.transform.eulerAngles.z != 0)
+            // A z rotation nearest a quarter turn (90 or 270 degrees) swaps width and height, and
+            // the rect is centred on the background again; one nearest a half turn keeps them.
+            if ((int)(BGRenderer.transform.eulerAngles.z / 90 + 0.5f) % 2 == 1)
             {
                 float tempWidth = ScrollRect.width;
                 ScrollRect.width = ScrollRect.height;
@@ -542,6 +542,7 @@ namespace PRIDALIN
             DestroyImmediate(BG.GetComponent<Collider>()); //Destroy the default mesh collider
             BoxCollider bg_BoxCol = (BG.AddComponent<BoxCollider>());
             bg_BoxCol.size = new Vector3(1f, 1f, 0.01f);
+            ScrollView.BGRenderer = BG.GetComponent<Renderer>();
             //END- for the background
 
 
@@ -552,10 +553,12 @@ namespace PRIDALIN
             ForeGround.transform.localPosition = new Vector3(3.568745f, 0, -0.1590052f);
             ForeGround.transform.localScale = new Vector3(7.13749f, 1.624954f, 1f);
             DestroyImmediate(ForeGround.GetComponent<Collider>()); //Destroy the default mesh collider
+            ScrollView.ForeGround = ForeGround.transform;
             Material BackgroundMat = Resources.Load("PRIDALINData/Materials/scrollBG", typeof(Material)) as Material;
             // This changes the shader on a shared material asset loaded from Resources, so every
             // user of that material is affected.
             BackgroundMat.shader = Shader.Find("PRIDALIN/Predefined/ScrollView_Background");
+            BG.GetComponent<Renderer>().sharedMaterial = BackgroundMat;
             ForeGround.GetComponent<Renderer>().sharedMaterial = (Resources.Load("PRIDALINData/Materials/scrollForeground", typeof(Material)) as Material);
             ForeGround.GetComponent<Renderer>().sharedMaterial.shader = Shader.Find("PRIDALIN/Predefined/ScrollView_Foreground");
             //END- for the foreground
@@ -571,6 +574,8 @@ namespace PRIDALIN
             AllElements.transform.parent = MainParent.transform;
             AllElements.transform.localPosition = new Vector3(-3.405421f, 0, -0.07000577f);
             AllElements.transform.localScale = Vector3.one * 0.84f;
+            ScrollView.AllElements = AllElements.transform;
+            ScrollView._UICamera = Camera.main;
 
             GameObject SingleElementSample = new GameObject("Element");
             Mesh quadMesh = Resources.Load("PRIDALINData/Models/Plane_LeftAnchor", typeof(Mesh)) as Mesh;

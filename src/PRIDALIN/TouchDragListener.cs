@@ -144,6 +144,9 @@ namespace PRIDALIN
             isInAlwaysDrag = false;
             // Keeps the object's depth so drag targets stay on its current z plane.
             LocalZPosition = currentListenerTransform.position.z;
+            // The drag starts where the object is, without the grab offset of an earlier press.
+            TargetOfObjectIfAlwaysDrag = currentListenerTransform.position;
+            ExtraOffset = Vector3.zero;
 
             {
                 LastMousePosition = InputX.mousePosition;
@@ -171,9 +174,10 @@ namespace PRIDALIN
             currentListenerTransform = t;
             someListenerExistToMove = true;
             LocalZPosition = currentListenerTransform.position.z;
-            // Starting the target at the object's own position stops it from jumping before the
-            // first pointer move.
+            // Starting the target at the object's own position, without the grab offset of an
+            // earlier press, stops it from jumping before the first pointer move.
             TargetOfObjectIfAlwaysDrag = currentListenerTransform.position;
+            ExtraOffset = Vector3.zero;
 
             {
                 LastMousePosition = InputX.mousePosition;
@@ -236,10 +240,15 @@ namespace PRIDALIN
             Vector2 _mousePosition = InputX.mousePosition;
             float time = Time.time;
 
+            // A second call at the same Time.time keeps the last speed instead of dividing by zero.
+            if (time == lastFrameShakeTimeStarted)
+            {
+                return;
+            }
+
             Vector2 _MouseDelta = _mousePosition - LastMousePosition;
             // Sum of normalized x and y movement times 10, divided by elapsed seconds. Example:
-            // 108 px on a 1080-wide screen in 0.1 s gives (0.1*10)/0.1 = 10. Two calls with the
-            // same Time.time divide by zero.
+            // 108 px on a 1080-wide screen in 0.1 s gives (0.1*10)/0.1 = 10.
             LastFrameShakeSpeed = ((Mathf.Abs(_MouseDelta.x) * UI.inverseScreenWidth + Mathf.Abs(_MouseDelta.y) * UI.inverseScreenHeight) * 10) / (time - lastFrameShakeTimeStarted);
 
             LastMousePosition = _mousePosition;

@@ -132,8 +132,8 @@ namespace PRIDALIN{
 			InputX.enabled = false;
 			StatusImg.sharedMaterial.shader 	= AlphaFromG;
 			StatusTextMesh.text 				= PRIDALINLocalizationExtended.TranslateIfAvailable(successText);
-			// Calling success or error twice within three seconds queues two HideSelf calls; the
-			// earlier one hides the newer message.
+			// A hide pending from an earlier success or error is replaced, so each shows three seconds.
+			CancelInvoke("HideSelf");
 			Invoke("HideSelf",3f);
 		}
 		
@@ -145,6 +145,7 @@ namespace PRIDALIN{
 			InputX.enabled = false;
 			StatusImg.sharedMaterial.shader 	= AlphaFromB;
 			StatusTextMesh.text 				= PRIDALINLocalizationExtended.TranslateIfAvailable(errorText);
+			CancelInvoke("HideSelf");
 			Invoke("HideSelf",3f);
 		}
 		

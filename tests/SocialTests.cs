@@ -349,6 +349,21 @@ public class SocialTests : IDisposable
 		Assert.True(ok.Value);
 		Assert.Equal("bob", Assert.Single(m.listOfFriends).UserName);
 		Until(() => m.listOfFriends[0].FullName == "Bob Doe");
+
+		// Loaded again with no listener.
+		m.listOfFriends.Clear();
+		m.onLoadedFriendsData = null;
+		List<string> log = new List<string>();
+		Action<string> add = log.Add;
+		EngineDriver.Logged += add;
+		try
+		{
+			m.LoadFriendsData();
+			Until(() => m.listOfFriends.Count == 1);
+			Settle();
+		}
+		finally { EngineDriver.Logged -= add; }
+		Assert.DoesNotContain(log, l => l.Contains("NullReferenceException"));
 	}
 
 	[Fact]
@@ -515,7 +530,7 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
-	public void MissingListenersAreSkipped()
+	public void CancelledSignInWithoutCancelListener()
 	{
 		// A sign-in cancelled with no cancel listener.
 		FB.Host.AddUser("fb1", "Fay Bee", null);
@@ -523,26 +538,6 @@ public class SocialTests : IDisposable
 		FB.Host.LoginOutcome = FB.Host.Outcome.Cancel;
 		m.Login(Account.Facebook);
 		Assert.False(m.isLoggedIn);
-
-		// Friends of a password account loaded with no listener.
-		Register("bob");
-		Register("ann");
-		Login("ann");
-		bool? ok = null;
-		m.AddFriend("bob", s => ok = s);
-		Until(() => ok != null);
-		m.listOfFriends.Clear();
-		List<string> log = new List<string>();
-		Action<string> add = log.Add;
-		EngineDriver.Logged += add;
-		try
-		{
-			m.LoadFriendsData();
-			Until(() => m.listOfFriends.Count == 1);
-			Settle();
-		}
-		finally { EngineDriver.Logged -= add; }
-		Assert.DoesNotContain(log, l => l.Contains("NullReferenceException"));
 	}
 
 	[Fact]

@@ -503,10 +503,17 @@ public class SocialTests : IDisposable
 	{
 		FB.Host.AddUser("fb1", "Fay Bee", null);
 		FB.Host.AddUser("fb2", "Gus Lee", PhotoFile(new Color(0, 0, 1, 1)));
-		FB.Host.SetFriends("fb1", "fb2");
 		FbLogin("fb1");
 		bool? ok = null;
 		m.onLoadedFriendsData = s => ok = s;
+		// With no friends yet the answer has no paging section.
+		m.LoadFriendsData();
+		Until(() => ok != null);
+		Assert.True(ok.Value);
+		Assert.Empty(m.listOfFriends);
+
+		FB.Host.SetFriends("fb1", "fb2");
+		ok = null;
 		m.LoadFriendsData();
 		Until(() => ok != null);
 		Assert.True(ok.Value);
@@ -514,19 +521,6 @@ public class SocialTests : IDisposable
 		Until(() => friend.profilePictureLoaded);
 		Assert.Equal("Gus Lee", friend.FullName);
 		Assert.Equal(new Color(0, 0, 1, 1), (Color)friend.ProfilePicture.GetPixels32()[0]);
-	}
-
-	[Fact]
-	public void FacebookPlayerWithoutFriendsLoadsFriendsData()
-	{
-		FB.Host.AddUser("fb1", "Fay Bee", null);
-		FbLogin("fb1");
-		bool? ok = null;
-		m.onLoadedFriendsData = s => ok = s;
-		m.LoadFriendsData();
-		Until(() => ok != null);
-		Assert.True(ok.Value);
-		Assert.Empty(m.listOfFriends);
 	}
 
 	[Fact]

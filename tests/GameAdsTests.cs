@@ -6,7 +6,7 @@ using PRIDALIN;
 using UnityEngine;
 using Xunit;
 
-// Job 10: the ad manager, the bridge over the ad stand-in, the interstitial after the level map pan
+// The ad manager, the bridge over the ad stand-in, the interstitial after the level map pan
 // and the exit dialog through the scene the start builds; the bridge's screen size and share on a
 // bare engine.
 public class GameAdsTests

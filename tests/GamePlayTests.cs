@@ -5,7 +5,7 @@ using PRIDALIN;
 using UnityEngine;
 using Xunit;
 
-// Job 4-6: playing a level from the level popup with the real inputs and the engine stand-in's physics.
+// Playing a level from the level popup with the real inputs and the engine stand-in's physics.
 public class GamePlayTests
 {
 	static void Wait(float s) { EngineDriver.Step(s); }

@@ -6,7 +6,7 @@ using PRIDALIN;
 using UnityEngine;
 using Xunit;
 
-// The leaderboard and share jobs through the scene: the player "fb-pat" (online: level 1 best 700,
+// The leaderboard and sharing through the scene: the player "fb-pat" (online: level 1 best 700,
 // level number 2), friends Ann (level 3, 900 on level 1), Bob (level 5, 400) and Cy (level 3, 600), and
 // "fb-new" (no score online), as Scene.Load sets them on the sign-in and game-server stand-ins.
 public class GameSocialTests : IDisposable

@@ -6,7 +6,7 @@ using PRIDALIN;
 using UnityEngine;
 using Xunit;
 
-// Issue "The start": the saved state applied at start, the level map, and starting a level.
+// The saved state applied at start, the level map, and starting a level.
 public class GameStartTests
 {
 	// What a player left behind, saved on a fresh engine: muted sound, coins, three levels done.

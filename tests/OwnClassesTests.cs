@@ -3,7 +3,7 @@ using PRIDALIN;
 using UnityEngine;
 using Xunit;
 
-// The game's own classes where no job test reaches their rules: stacked, repeating and pooled tweens, the input gate.
+// The game's own classes where no other test reaches their rules: stacked, repeating and pooled tweens, the input gate.
 public class OwnClassesTests
 {
 	static Transform Thing()

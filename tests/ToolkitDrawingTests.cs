@@ -4,7 +4,7 @@ using PRIDALIN;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the drawing and texture toolkit of src/PRIDALIN/ set up as a scene holds it and driven
+// The drawing and texture toolkit of src/PRIDALIN/ set up as a scene holds it and driven
 // through the engine stand-in (screen 1280x720; an orthographic camera of size 5 at z = -10 shows
 // 72 pixels a world unit, the world origin at the screen centre (640, 360)).
 public class ToolkitDrawingTests

@@ -78,7 +78,7 @@ public class ScoreCounter : MonoBehaviour
     public Transform[] PowerPanelBtns;
     public Material[] PlayAreaMat;
     public GameObject LogoutBtn;
-    int x;
+    int boosterUnlockReached;
     public GameObject SelfProPic;
     public Transform FbBtnTrans;
     public TextMesh[] BoosterSelectionValues;
@@ -347,16 +347,16 @@ public class ScoreCounter : MonoBehaviour
             Touch[] touches = PRIDALIN.InputX.touches;
             if (Input.touchCount > 0)
             {
-                foreach (Touch touch1 in touches)
+                foreach (Touch touch in touches)
                 {
                     RaycastHit hit;
-                    if (touch1.phase == TouchPhase.Began)
+                    if (touch.phase == TouchPhase.Began)
                     {
-                        if (Physics.Raycast(main_ui_cam.ScreenPointToRay(touch1.position), out hit, 20, 1 << 11))
+                        if (Physics.Raycast(main_ui_cam.ScreenPointToRay(touch.position), out hit, 20, 1 << 11))
                         {
                             Transform objectHit = hit.transform;
-                            string Tag = objectHit.name;
-                            if (Tag == "butt$1")
+                            string hitName = objectHit.name;
+                            if (hitName == "butt$1")
                             {
                                 Action_butt(0);
                             }
@@ -711,7 +711,7 @@ public class ScoreCounter : MonoBehaviour
             // set to 1 straight after, so the 50 coins are added once per save.
             if (LevelScreenScript.LevelNo == 10 && PlayerPrefs.HasKey("BoosterUnlockReached"))
             {
-                if (PRIDALIN.PlayerPrefsX.GetInt("BoosterUnlockReached", out x) && x == 0)
+                if (PRIDALIN.PlayerPrefsX.GetInt("BoosterUnlockReached", out boosterUnlockReached) && boosterUnlockReached == 0)
                 {
                     MainScreenScript.CoinValueInt += 50;
                     PRIDALIN.PlayerPrefsX.SetInt("CoinValue", MainScreenScript.CoinValueInt);
@@ -1564,15 +1564,14 @@ public class ScoreCounter : MonoBehaviour
     {
         if (FB.IsLoggedIn)
         {
-            string Picture;
-            Picture = link_share();
-            string LinkName,picture;
+            string link;
+            link = link_share();
+            string LinkName;
             LinkName   = "Water Ringtoss 3D";
-            picture= Picture;
             string caption, description;
             caption     = PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("My High Score")+ " " + StarSystemScript.AllData.MainClass[LevelScreenScript.LevelNo - 1].BestScore;
             description = PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Relive your Childhood with this Amazing Game..!! :)");
-            FB.Feed("", picture, LinkName, caption, description, "", "", "", "", "", null, posted);
+            FB.Feed("", link, LinkName, caption, description, "", "", "", "", "", null, posted);
         }
         else
         {
@@ -1597,15 +1596,14 @@ public class ScoreCounter : MonoBehaviour
     {
         if (FB.IsLoggedIn)
         {
-            string Picture;
-            Picture = link_share();
-            string LinkName, picture;
+            string link;
+            link = link_share();
+            string LinkName;
             LinkName = "Water Ringtoss 3D";
-            picture = Picture;
             string caption, description;
             caption = PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("My High Score") + " " + StarSystemScript.AllData.MainClass[LevelScreenScript.LevelNo - 1].BestScore;
             description = PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Relive your Childhood with this Amazing Game..!! :)");
-            FB.Feed("", picture, LinkName, caption, description, "", "", "", "", "", null, posted);
+            FB.Feed("", link, LinkName, caption, description, "", "", "", "", "", null, posted);
         }
         else
         {
@@ -1632,7 +1630,7 @@ public class ScoreCounter : MonoBehaviour
         }
         if (result.Text != null)
         {
-            Debug.Log("----------" + result.Text.ToString());
+            Debug.Log("----------" + result.Text);
             if (result.Text.Contains("id"))
             {
                 PRIDALIN.PRIDALINHud.Instance.HideProcessingWithSuccess(PRIDALIN.PRIDALINLocalizationExtended.TranslateIfAvailable("Done"));

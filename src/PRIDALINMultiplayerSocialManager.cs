@@ -54,20 +54,20 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 
 	public void SendInviteNotification(string[] toUserIDs)
 	{
-		string method = string.Empty;
+		string messageEnding = string.Empty;
 		if(invitationType == InvitationType.Challenge)
 		{
-			method = " challenged you.";
+			messageEnding = " challenged you.";
 		}else{
-			method = " invited you to play.";
+			messageEnding = " invited you to play.";
 		}
 
-		string name = string.Empty;
-		name =  Self.FullName.Split(new char[]{' '})[0] + method;
+		string message = string.Empty;
+		message =  Self.FullName.Split(new char[]{' '})[0] + messageEnding;
 
 		PRIDALINRequestBuilder request = new PRIDALINRequestBuilder(PRIDALINRequestBuilder.Format.XML,"SendRequestForPlayGame");
 		request.AddData("GameID",GameIndexID.ToString());
-		request.AddData("Message",name);
+		request.AddData("Message",message);
 		request.AddData("SenderUserName",Self.UserName);
 		request.AddData("To",string.Join(",",toUserIDs));
 
@@ -234,14 +234,14 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 						Dictionary<string,object> jsonItem = (Dictionary<string,object>)jsonResults[i];
 
 						string GroupID = (string)jsonItem["GroupID"];
-						string GameID = (string)jsonItem["GameID"];
+						string groupGameID = (string)jsonItem["GameID"];
 						bool IsAdmin = jsonItem["IsAdmin"].ToString() == "true" ? true:false;
 						string GroupName = (string)jsonItem["GroupName"];
 						
-						if(GameID == GameIndexID.ToString())
+						if(groupGameID == GameIndexID.ToString())
 						{
 							PRIDALINGroupEnvelop group = new PRIDALINGroupEnvelop();
-							group.GameID = GameID;
+							group.GameID = groupGameID;
 							group.GroupName = GroupName;
 							group.GroupID = GroupID;
 							group.isMainUserAdmin = IsAdmin;
@@ -266,13 +266,11 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 	{
 		if(isLoggedIn && accountType == Account.Facebook)
 		{
-			string constructedMessage = message;
-			
 			FB.Feed(
 				"",
 				"http://apps.facebook.com/" + FB.AppId + "/?challenge_brag=" + (FB.IsLoggedIn ? FB.UserId : "guest"),
 				linkName,
-				constructedMessage,
+				message,
 				"",
 				"http://www.friendsmash.com/images/logo_large.jpg"
 				);
@@ -501,9 +499,9 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 	
 	IEnumerator DecodeJSonFriends(string json)
 	{
-		Dictionary<string,object> deSerialized_1 = (Dictionary<string,object>)ANMiniJSON.Json.Deserialize(json);
+		Dictionary<string,object> friendsPage = (Dictionary<string,object>)ANMiniJSON.Json.Deserialize(json);
 		
-		List<object> listOfIds = (List<object>)deSerialized_1["data"];
+		List<object> listOfIds = (List<object>)friendsPage["data"];
 		
 		for(int i = 0; i < listOfIds.Count; ++i)
 		{
@@ -513,12 +511,12 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 		}
 		
 		object temp;
-		if(deSerialized_1.TryGetValue("paging",out temp))
+		if(friendsPage.TryGetValue("paging",out temp))
 		{
-			Dictionary<string,object> deSerialized_2 = (Dictionary<string,object>)deSerialized_1["paging"];
+			Dictionary<string,object> paging = (Dictionary<string,object>)friendsPage["paging"];
 			
 			object nextObject;
-			if(deSerialized_2.TryGetValue("next",out nextObject))
+			if(paging.TryGetValue("next",out nextObject))
 			{
 				string url = (string)nextObject;
 				
@@ -646,9 +644,7 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 			       {
 				if(result.Error == null)
 				{
-					string json = result.Text;
-					
-					Dictionary<string,object> deSerialized = (Dictionary<string,object>)ANMiniJSON.Json.Deserialize(json);
+					Dictionary<string,object> deSerialized = (Dictionary<string,object>)ANMiniJSON.Json.Deserialize(result.Text);
 					
 					refClass.FullName = (string)deSerialized["name"];
 					
@@ -915,8 +911,8 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 					onRegistrationComplete(www.error,false);
 				}
 			});
-		}catch(Exception t){
-			onRegistrationComplete(t.Message,false);
+		}catch(Exception e){
+			onRegistrationComplete(e.Message,false);
 		}
 	}
 
@@ -1421,10 +1417,10 @@ public class PRIDALINMultiplayerSocialManager : MonoBehaviour  {
 							
 							if(!isFriend)
 							{
-								PRIDALINUserEnvelope _UserEnvelop = new PRIDALINUserEnvelope(userName);
-								_UserEnvelop.FullName = (string)jsonItem["FullName"];
+								PRIDALINUserEnvelope user = new PRIDALINUserEnvelope(userName);
+								user.FullName = (string)jsonItem["FullName"];
 								
-								userList.Add(_UserEnvelop);
+								userList.Add(user);
 							}
 							
 							jsonItem.Clear();

@@ -95,8 +95,7 @@ namespace PRIDALIN{
 			Tex2.ReadPixels(new Rect(0,0,tracerRenTex.width,tracerRenTex.height), 0, 0);
 			Tex2.Apply();
 			RenderTexture.active = null;
-			float factorTillNow = Factor(Tex1,Tex2);
-			match = factorTillNow*100;
+			match = Factor(Tex1,Tex2)*100;
 			
 			Destroy(Tex2);
 			
@@ -116,8 +115,7 @@ namespace PRIDALIN{
 			}
 			// One minus the mean alpha difference; for example, with half the pixels fully
 			// mismatched the result is 0.5 and match is 50.
-			float factor = 1f - diff/(tex1Px.Length*255f);
-			return factor;
+			return 1f - diff/(tex1Px.Length*255f);
 		}
 		
 		// Update is called once per frame

@@ -53,8 +53,7 @@ namespace PRIDALIN
                 }
 
 
-                string tempFileName = fileName;
-                TextAsset tempStore_URL = Resources.Load(tempFileName) as TextAsset;
+                TextAsset tempStore_URL = Resources.Load(fileName) as TextAsset;
                 if (tempStore_URL == null)
                 {
                     return;

@@ -51,12 +51,12 @@ namespace PRIDALIN
 		{
 			if (orientation == -1)
 			{
-				TextAsset assetBundle = Resources.Load<TextAsset> ("PRIDALINData/GameOrientation");
-				if (assetBundle.text == "MA==")
+				TextAsset orientationAsset = Resources.Load<TextAsset> ("PRIDALINData/GameOrientation");
+				if (orientationAsset.text == "MA==")
 					orientation = 0;
 				else
 					orientation = 1;
-				Resources.UnloadAsset (assetBundle);
+				Resources.UnloadAsset (orientationAsset);
 			}
 			return orientation;
 		}
@@ -161,8 +161,7 @@ namespace PRIDALIN
 			set {
 				// Stores 999 in RemoveAd for removed and 0 otherwise. Removing also hides the
 				// banner at once.
-				bool adRemoved = value;
-				if (adRemoved)
+				if (value)
 				{
 					PlayerPrefs.SetInt ("RemoveAd", 999);
 					PlayerPrefs.Save ();

@@ -10,7 +10,7 @@ namespace PRIDALIN{
 		public static PRIDALINHud Instance{
 			get{
 				if(instance == null){
-					GameObject go = Instantiate(Resources.Load<GameObject>("PRIDALINData/Textures/Hud/Hud")) as GameObject;
+					GameObject go = Instantiate(Resources.Load<GameObject>("PRIDALINData/Textures/Hud/Hud"));
 					DontDestroyOnLoad(go);
 					go.hideFlags = HideFlags.HideInHierarchy | HideFlags.HideInInspector | HideFlags.NotEditable;
 					Vector3 hudScaleFactor = go.transform.localScale;

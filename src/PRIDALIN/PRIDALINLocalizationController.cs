@@ -33,18 +33,18 @@ namespace PRIDALIN
 
 		private static Dictionary<string, string> LoadTable(string language)
 		{
-			Dictionary<string, string> lines = new Dictionary<string, string>();
+			Dictionary<string, string> translations = new Dictionary<string, string>();
 			TextAsset asset = Resources.Load<TextAsset>("PRIDALINData/Localization/" + language);
 			if (asset == null)
-				return lines;
+				return translations;
 			foreach (string line in asset.text.Split('\n'))
 			{
 				int separator = line.IndexOf('=');
 				if (separator > 0)
-					lines[line.Substring(0, separator)] = line.Substring(separator + 1).TrimEnd('\r');
+					translations[line.Substring(0, separator)] = line.Substring(separator + 1).TrimEnd('\r');
 			}
 			Resources.UnloadAsset(asset);
-			return lines;
+			return translations;
 		}
 
 		public string TranslateIfAvailable(string data)

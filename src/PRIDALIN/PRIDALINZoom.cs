@@ -119,7 +119,7 @@ namespace PRIDALIN{
 		}
 		
 		Vector2 InverseFlerpVector3(Vector3 from, Vector3 to, float time){
-			return (Vector2)new Vector3(InverseFLerp(from.x, to.x, time), InverseFLerp(from.y, to.y, time), InverseFLerp(from.z, to.z, time));
+			return new Vector3(InverseFLerp(from.x, to.x, time), InverseFLerp(from.y, to.y, time), InverseFLerp(from.z, to.z, time));
 		}
 		
 		Vector3 FlerpVector3(Vector3 from, Vector3 to, Vector3 speed){

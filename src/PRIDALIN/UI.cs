@@ -83,9 +83,9 @@ namespace PRIDALIN
                 // The -1 sentinel means not loaded yet; the resource must hold a Base64 integer.
                 if (_idealAspectRatio == -1)
                 {
-                    TextAsset asyncLoaded_GameOrientation = Resources.Load<TextAsset>("PRIDALINData/GameOrientation");
-                    string tempText = asyncLoaded_GameOrientation.text;
-                    Resources.UnloadAsset(asyncLoaded_GameOrientation);
+                    TextAsset gameOrientationAsset = Resources.Load<TextAsset>("PRIDALINData/GameOrientation");
+                    string tempText = gameOrientationAsset.text;
+                    Resources.UnloadAsset(gameOrientationAsset);
                     // A value of 0 means portrait, 3:4 (0.75); any other value means landscape,
                     // 4:3.
                     _idealAspectRatio = (int.Parse(StringExtended.DecodeFrom64(tempText)) == 0 ? 0.75f : 1.3333333f);

@@ -39,7 +39,7 @@ namespace PRIDALIN
             {
                 // Each distinct texture is packed only once, and filters sharing a texture get the
                 // same atlas index. A MeshFilter listed twice makes Dictionary.Add throw.
-                var STexture = (Texture2D)((Renderer)ListOfMeshFiltersToUnite[i].GetComponent<Renderer>()).sharedMaterial.mainTexture;  
+                var STexture = (Texture2D)ListOfMeshFiltersToUnite[i].GetComponent<Renderer>().sharedMaterial.mainTexture;  
 
                 if (!STexturesToUnite.Contains(STexture))
                 {

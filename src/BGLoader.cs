@@ -81,17 +81,17 @@ public class BGLoader : MonoBehaviour {
 		// under p2 on the right side (x from 0.3 to 2.5), all at z 0.053. Random.Range with floats
 		// accepts the bounds in either order, so y still falls between -1.5 and 2.
 		for (int i = 0; i <200; i++) {
-			GameObject temp2 = (GameObject)Instantiate (temp);
-			temp2.name = "" + i;
-			temp2.transform.parent = p1.transform;
-			temp2.transform.position=new Vector3(Random.Range(-2.45f,-0.3f),Random.Range(2f,-1.5f),0.053f);
+			GameObject candidatePin = Instantiate (temp);
+			candidatePin.name = "" + i;
+			candidatePin.transform.parent = p1.transform;
+			candidatePin.transform.position=new Vector3(Random.Range(-2.45f,-0.3f),Random.Range(2f,-1.5f),0.053f);
 		}
 
 		for (int i = 0; i <200; i++) {
-			GameObject temp2 = (GameObject)Instantiate (temp);
-			temp2.name = "" + i;
-			temp2.transform.parent = p2.transform;
-			temp2.transform.position=new Vector3(Random.Range(0.3f,2.5f),Random.Range(2f,-1.5f),0.053f);
+			GameObject candidatePin = Instantiate (temp);
+			candidatePin.name = "" + i;
+			candidatePin.transform.parent = p2.transform;
+			candidatePin.transform.position=new Vector3(Random.Range(0.3f,2.5f),Random.Range(2f,-1.5f),0.053f);
 		}
 	}
 	/// <summary>
@@ -101,8 +101,8 @@ public class BGLoader : MonoBehaviour {
 	/// </summary>
 	private void positions_fetching(GameObject g)
 	{
-		int i = g.transform.childCount;
-		for (int j=0; j<i; j++) {
+		int childCount = g.transform.childCount;
+		for (int j=0; j<childCount; j++) {
 			position_p1[j] = g.transform.GetChild(j).position;
 			if (position_p1[j].x < -1.7f) {
 				position_p1[j] = new Vector3(-1.7f, position_p1[j].y, position_p1[j].z);
@@ -118,8 +118,8 @@ public class BGLoader : MonoBehaviour {
 	private void positions_fetching2(GameObject g)
 	{
 		
-		int i = g.transform.childCount;
-		for (int j=0; j<i; j++) {
+		int childCount = g.transform.childCount;
+		for (int j=0; j<childCount; j++) {
 			position_p2[j] = g.transform.GetChild(j).position;
 			if (position_p2[j].x < -1.7f) {
 				position_p2[j] = new Vector3(-1.7f, position_p2[j].y, position_p2[j].z);

@@ -116,8 +116,8 @@ public class ButtonX : MonoBehaviour
 				// IdealScale follows the texture aspect: 256x128 gives (2, 1, 1). A missing
 				// renderer, material or texture is swallowed and keeps the previous IdealScale.
 				Texture2D texture2D = transformToMove.GetComponent<Renderer>().sharedMaterial.mainTexture as Texture2D;
-				float x = (float)texture2D.width / (float)texture2D.height;
-				IdealScale = new Vector3(x, 1f, 1f);
+				float textureAspect = (float)texture2D.width / (float)texture2D.height;
+				IdealScale = new Vector3(textureAspect, 1f, 1f);
 			}
 			catch
 			{
@@ -138,22 +138,22 @@ public class ButtonX : MonoBehaviour
 				localPosition.x = (int)_horizontalAnchor * IdealScale.x * 0.5f;
 				IdealPosition = localPosition;
 				transformToMove.localPosition = localPosition;
-				BoxCollider component = GetComponent<BoxCollider>();
-				component.center = new Vector3((int)_horizontalAnchor * IdealScale.x * 0.5f, (int)_verticalAnchor * 0.5f, 0f);
-				component.size = new Vector3(IdealScale.x, IdealScale.y, 0.01f);
-				Target.LocalPosition = component.center;
+				BoxCollider boxCollider = GetComponent<BoxCollider>();
+				boxCollider.center = new Vector3((int)_horizontalAnchor * IdealScale.x * 0.5f, (int)_verticalAnchor * 0.5f, 0f);
+				boxCollider.size = new Vector3(IdealScale.x, IdealScale.y, 0.01f);
+				Target.LocalPosition = boxCollider.center;
 			}
 			if (_verticalAnchor != verticalAnchor)
 			{
 				_verticalAnchor = verticalAnchor;
-				Vector3 localPosition2 = transformToMove.localPosition;
-				localPosition2.y = (int)_verticalAnchor * 0.5f;
-				IdealPosition = localPosition2;
-				transformToMove.localPosition = localPosition2;
-				BoxCollider component2 = GetComponent<BoxCollider>();
-				component2.center = new Vector3((int)_horizontalAnchor * IdealScale.x * 0.5f, (int)_verticalAnchor * 0.5f, 0f);
-				component2.size = new Vector3(IdealScale.x, IdealScale.y, 0.01f);
-				Target.LocalPosition = component2.center;
+				Vector3 localPosition = transformToMove.localPosition;
+				localPosition.y = (int)_verticalAnchor * 0.5f;
+				IdealPosition = localPosition;
+				transformToMove.localPosition = localPosition;
+				BoxCollider boxCollider = GetComponent<BoxCollider>();
+				boxCollider.center = new Vector3((int)_horizontalAnchor * IdealScale.x * 0.5f, (int)_verticalAnchor * 0.5f, 0f);
+				boxCollider.size = new Vector3(IdealScale.x, IdealScale.y, 0.01f);
+				Target.LocalPosition = boxCollider.center;
 			}
 		}
 	}
@@ -165,11 +165,11 @@ public class ButtonX : MonoBehaviour
 		{
 			if (DoScalingAccordingToScreen)
 			{
-				float num = UI.aspectRatio / UI.idealAspectRatio;
+				float scaleFactor = UI.aspectRatio / UI.idealAspectRatio;
 				// Only shrinks, never enlarges: 0.5625 / 0.75 gives a scale factor of 0.75.
-				if (num < 1f)
+				if (scaleFactor < 1f)
 				{
-					base.transform.localScale *= num;
+					base.transform.localScale *= scaleFactor;
 				}
 			}
 			if (DoRepositionAccordingToScreen)
@@ -241,8 +241,8 @@ public class ButtonX : MonoBehaviour
 				scrollViewAssigned.LastHittedIfBtnDown = transformToMove;
 				// Expects "name$index". Without '$' the index lookup throws, and a non-integer
 				// index throws a FormatException.
-				string[] array = MethodToCall.Split('$');
-				scrollViewAssigned.SendMessage("ButtonDownDone", int.Parse(array[1]));
+				string[] nameAndIndex = MethodToCall.Split('$');
+				scrollViewAssigned.SendMessage("ButtonDownDone", int.Parse(nameAndIndex[1]));
 				return;
 			}
 			if (CallFunctionByIndex)
@@ -252,8 +252,8 @@ public class ButtonX : MonoBehaviour
 					Debug.LogError("Caller Not Assigned in " + base.name);
 					return;
 				}
-				string[] array2 = MethodToCall.Split('$');
-				Caller.SendMessage(array2[0] + "_TouchDown", int.Parse(array2[1]), SendMessageOptions.DontRequireReceiver);
+				string[] nameAndIndex = MethodToCall.Split('$');
+				Caller.SendMessage(nameAndIndex[0] + "_TouchDown", int.Parse(nameAndIndex[1]), SendMessageOptions.DontRequireReceiver);
 			}
 			else
 			{
@@ -288,7 +288,7 @@ public class ButtonX : MonoBehaviour
 		{
 			// Order matters: a special scroll view takes the click first, and touch-down buttons
 			// never get a click call on release.
-			if (didClicked && (bool)specialScrollViewIfAssigned)
+			if (didClicked && specialScrollViewIfAssigned)
 			{
 				specialScrollViewIfAssigned.SendMessage("ActionCalled", this, SendMessageOptions.DontRequireReceiver);
 			}
@@ -311,8 +311,8 @@ public class ButtonX : MonoBehaviour
 						// Relies on the first child holding the renderer.
 						scrollViewAssigned.LastHittedRenderer = base.transform.GetChild(0).GetComponent<Renderer>();
 					}
-					string[] array = MethodToCall.Split('$');
-					Caller.SendMessage(array[0], int.Parse(array[1]), SendMessageOptions.RequireReceiver);
+					string[] nameAndIndex = MethodToCall.Split('$');
+					Caller.SendMessage(nameAndIndex[0], int.Parse(nameAndIndex[1]), SendMessageOptions.RequireReceiver);
 				}
 				else
 				{

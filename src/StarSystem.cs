@@ -161,8 +161,7 @@ public class StarSystem : MonoBehaviour {
 		// re-rates old results.
 		for(int i=0; i<LevelScreenScript.LevelCompleteInt; i++)
 		{
-			int tempStars = getStarFromScore(AllData.MainClass[i].BestScore,i);
-			AllData.MainClass[i].BestStars = tempStars;
+			AllData.MainClass[i].BestStars = getStarFromScore(AllData.MainClass[i].BestScore,i);
 		}
 	}
 	/// <summary>
@@ -271,6 +270,6 @@ public class StarSystem : MonoBehaviour {
      */
     public DummyFinalScore DeserializeScore(string data)
     {
-        return (DummyFinalScore)JsonConvert.DeserializeObject<DummyFinalScore>(data);
+        return JsonConvert.DeserializeObject<DummyFinalScore>(data);
     }
 }

@@ -37,11 +37,11 @@ public class TweenController : MonoBehaviour
         AnimationCurve newCurve = new AnimationCurve();
         Keyframe[] keys = curve.keys;
         Keyframe[] newKeys = new Keyframe[keys.Length];
-        int num = keys.Length;
-        for (int i = 0; i < num; i++)
+        int keyCount = keys.Length;
+        for (int i = 0; i < keyCount; i++)
         {
             newKeys[i] = keys[i];
-            if (i >= 1 && i < num - 1)
+            if (i >= 1 && i < keyCount - 1)
             {
                 newKeys[i].value = keys[i].value * deviation;
             }

@@ -57,9 +57,9 @@ public class LevelScreenScript : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("CoinValue"))
         {
-            int number;
-            PlayerPrefsX.GetInt("CoinValue", out number);
-            MainScreenScript.CoinValueInt = number;
+            int savedCoins;
+            PlayerPrefsX.GetInt("CoinValue", out savedCoins);
+            MainScreenScript.CoinValueInt = savedCoins;
             PlayerPrefsX.Save();
             MainScreenScript.instance.CoinValueTxt.text = MainScreenScript.CoinValueInt.ToString();
             MainScreenScript.instance.LevelScreenCoinTxt.text = MainScreenScript.CoinValueInt.ToString();
@@ -97,9 +97,9 @@ public class LevelScreenScript : MonoBehaviour
         }
         else
         {
-            if(PlayerPrefsX.GetInt("levelcompleted",out tempint))
+            if(PlayerPrefsX.GetInt("levelcompleted",out savedLevelCompleted))
             {
-                LevelCompleteInt = tempint;
+                LevelCompleteInt = savedLevelCompleted;
             }
         }
         // Runs LevelCompleteInt + 1 times: every finished level plus the next one is shown opaque
@@ -161,17 +161,17 @@ public class LevelScreenScript : MonoBehaviour
         Invoke("WaitAndGetData", 0.5f);
         // The first BestStars stars are opaque and the rest transparent. E.g. BestStars = 2 shows
         // stars 0 and 1 and hides star 2. BestStars must stay between 0 and 3.
-        for (int value = 0; value < 200; value++)
+        for (int level = 0; level < 200; level++)
         {
-            int _bestStar = starsystemcall.AllData.MainClass[value].BestStars;
+            int _bestStar = starsystemcall.AllData.MainClass[level].BestStars;
 
             for (int i = 0; i < _bestStar; i++)
             {
-                Levels[value].GetChild(2).transform.GetChild(i).GetComponent<Renderer>().material.color = new Color(1, 1, 1, 1);
+                Levels[level].GetChild(2).transform.GetChild(i).GetComponent<Renderer>().material.color = new Color(1, 1, 1, 1);
             }
             for (int i = _bestStar; i < 3; i++)
             {
-                Levels[value].GetChild(2).transform.GetChild(i).GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0);
+                Levels[level].GetChild(2).transform.GetChild(i).GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0);
             }
         }
         // For LevelNo 0 or 1 the picture sits to the right of the current level; otherwise it sits
@@ -190,11 +190,11 @@ public class LevelScreenScript : MonoBehaviour
 
     public void WaitAndGetData()
     {
-        for (int value = LevelCompleteInt; value < 200; value++)
+        for (int level = LevelCompleteInt; level < 200; level++)
         {
             for (int i = 0; i < 3; i++)
             {
-                Levels[value].GetChild(2).transform.GetChild(i).GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0);
+                Levels[level].GetChild(2).transform.GetChild(i).GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0);
             }
         }
     }
@@ -265,7 +265,7 @@ public class LevelScreenScript : MonoBehaviour
         for (int i = 0; i < count; i++)
             Levels[i] = t.GetChild(i);
     }
-    int tempint, temp;
+    int savedLevelCompleted, temp;
 
     public void Action_Level(int index)
     {

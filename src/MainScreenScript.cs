@@ -50,9 +50,9 @@ public class MainScreenScript : MonoBehaviour
 	{
 		if (PlayerPrefs.HasKey("CoinValue"))
 		{
-			int number;
-			PlayerPrefsX.GetInt("CoinValue", out number);
-			CoinValueInt = number;
+			int savedCoins;
+			PlayerPrefsX.GetInt("CoinValue", out savedCoins);
+			CoinValueInt = savedCoins;
 			CoinValueTxt.text = CoinValueInt.ToString();
 			LevelScreenCoinTxt.text = CoinValueInt.ToString();
 		}

@@ -30,13 +30,13 @@ public class AllSoundController : MonoBehaviour {
 		if (PlayerPrefs.HasKey ("sound_save")) 
 		{
 			
-			int SoundBool;
-			PlayerPrefsX.GetInt ("sound_save", out SoundBool);
+			int soundSetting;
+			PlayerPrefsX.GetInt ("sound_save", out soundSetting);
 			
 
 			// A stored 0 means sound on; any other value means muted. The setting is written back
 			// unchanged.
-			if (SoundBool == 0) {
+			if (soundSetting == 0) {
 				PlayerPrefsX.SetInt ("sound_save", 0);
 				PlayerPrefsX.Save ();
 

@@ -36,10 +36,7 @@ public class FishAI : MonoBehaviour {
 
 
 		// Targets vary in x and y only. z stays at the fish's starting depth.
-		Vector3 temp = new Vector3(Random.Range(-bounds.extents.x, bounds.extents.x), Random.Range(-bounds.extents.y, bounds.extents.y), TargetZ); 
-
-
-		return (temp); 
+		return new Vector3(Random.Range(-bounds.extents.x, bounds.extents.x), Random.Range(-bounds.extents.y, bounds.extents.y), TargetZ);
 	}
 
 	IEnumerator RandomlyChangeSpeed()

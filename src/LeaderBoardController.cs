@@ -45,12 +45,12 @@ public class LeaderBoardController : MonoBehaviour {
 
 					try
 					{
-							int[] temp = StarSystem.Instance.DeserializeScore(friends[i].Score).s;
+							int[] friendScores = StarSystem.Instance.DeserializeScore(friends[i].Score).s;
 							print("Name[" + friends[i].UserName + "].Score : " +friends[i].Score );
 						
 						  // The last array element is the friend's current level. If parsing
 						  // fails, LevelIndex stays at its default.
-						  myFriends[i].LevelIndex = temp[temp.Length -1];
+						  myFriends[i].LevelIndex = friendScores[friendScores.Length -1];
 					}
 					catch
 					{

@@ -135,14 +135,14 @@ public class PRIDALINAdsScreen : MonoBehaviour
             Vector3 s = TitleMessageQuad.localScale;
             s.x = Mathf.Max(s.x , 10 * assignedCamera.aspect * reverseWidthRatio);
             AdsQuad.localScale = new Vector3(s.x , 10 * ratio , 1);
-            Vector3 p2 = new Vector3(0 , 0 , 1.282602f);
+            Vector3 titlePosition = new Vector3(0 , 0 , 1.282602f);
             // The title sits directly above the ads quad and the buttons directly below it. Each
             // offset is half the sum of the two heights.
-            p2.y = (AdsQuad.localScale.y + TitleMessageQuad.localScale.y) * 0.5f;
-            TitleMessageQuad.transform.localPosition = p2;
-            Vector3 p3 = new Vector3(0 , 0 , 1.282602f);
-            p3.y = -1 * (AdsQuad.localScale.y + OkCanelQuad.localScale.y) * 0.5f;
-            OkCanelQuad.localPosition = p3;
+            titlePosition.y = (AdsQuad.localScale.y + TitleMessageQuad.localScale.y) * 0.5f;
+            TitleMessageQuad.transform.localPosition = titlePosition;
+            Vector3 buttonsPosition = new Vector3(0 , 0 , 1.282602f);
+            buttonsPosition.y = -1 * (AdsQuad.localScale.y + OkCanelQuad.localScale.y) * 0.5f;
+            OkCanelQuad.localPosition = buttonsPosition;
             OnlyParentXScale(TitleMessageQuad , s.x);
             OnlyParentXScale(OkCanelQuad , s.x);
             this.enabled = true;

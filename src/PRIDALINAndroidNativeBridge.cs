@@ -91,8 +91,8 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 
 	public void Init()
 	{
-		float w = PRIDALIN.UI.screenHeight;
-		float h = PRIDALIN.UI.screenWidth;
+		float h = PRIDALIN.UI.screenHeight;
+		float w = PRIDALIN.UI.screenWidth;
 	}
 
 	private void StartCall(){
@@ -368,11 +368,11 @@ public class PRIDALINAndroidNativeBridge : MonoBehaviour
 	{
 		string path = Application.persistentDataPath + "/img.png";
 
-		Texture2D tt = new Texture2D (1,1,TextureFormat.ARGB32,false);
+		Texture2D image = new Texture2D (1,1,TextureFormat.ARGB32,false);
 		byte[] fileData = File.ReadAllBytes (path);
-		tt.LoadImage (fileData);
+		image.LoadImage (fileData);
 		fileData = null;
-		Destroy (tt);
+		Destroy (image);
 		Resources.UnloadUnusedAssets();
 		System.GC.Collect ();
 	}

@@ -146,7 +146,7 @@ public class ScrollView : MonoBehaviour {
 		
 		if(PRIDALIN.InputX.GetMouseButtonDown(0) && touchRectContains)
 		{
-			Ray ray = camera.ScreenPointToRay((Vector3)PRIDALIN.InputX.mousePosition);
+			Ray ray = camera.ScreenPointToRay(PRIDALIN.InputX.mousePosition);
 			RaycastHit hitInfo;
 			if(Physics.Raycast(ray, out hitInfo, 20f))
 			{
@@ -161,7 +161,7 @@ public class ScrollView : MonoBehaviour {
 		if(PRIDALIN.InputX.GetMouseButton(0) && touchRectContains && touchBeganInside)
 		{
 			
-			Ray ray = camera.ScreenPointToRay((Vector3)PRIDALIN.InputX.mousePosition);
+			Ray ray = camera.ScreenPointToRay(PRIDALIN.InputX.mousePosition);
 			RaycastHit hitInfo;
 			
 			if(Physics.Raycast(ray, out hitInfo, 20f))

@@ -16,10 +16,7 @@ public static class StringExtended
 		byte[] toEncodeAsBytes 
 			= ASCIIEncoding.ASCII.GetBytes(toEncode);
 		
-		string returnValue 
-			= System.Convert.ToBase64String(toEncodeAsBytes);
-		
-		return returnValue;
+		return System.Convert.ToBase64String(toEncodeAsBytes);
 	}
 	
 	/// <summary>
@@ -31,8 +28,6 @@ public static class StringExtended
 		byte[] encodedDataAsBytes 
 			= System.Convert.FromBase64String(encodedData);
 
-		string returnValue =
-		   ASCIIEncoding.ASCII.GetString(encodedDataAsBytes);
-		return returnValue;
+		return ASCIIEncoding.ASCII.GetString(encodedDataAsBytes);
 	}
 }
